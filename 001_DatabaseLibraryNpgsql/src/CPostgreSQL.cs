@@ -260,7 +260,8 @@ namespace DatabaseLibrary_Npgsql
 			if(!CheckCommandInfo(CommandText, QueryType)) { return; }
 
 			SELDEL_COMMAND_INFO CommandInfo = new SELDEL_COMMAND_INFO();
-			if(isProcedure) { CommandInfo.CommandText = EditStoredCommand(CommandText, _ParamInfo.Count); }
+			// ストアドの引数リストはNpgsqlがパラメータ名(p01, ...)から組み立てる
+			if(isProcedure) { CommandInfo.CommandText = CommandText; }
 			else if(QueryType == TYPE_BINDING_PLURAL){
 				CommandInfo.CommandText = EditMappingCommand();
 			}
@@ -700,7 +701,8 @@ namespace DatabaseLibrary_Npgsql
 
 		// DBエラーコードを自作エラーコードに変更
 		private void ErrorCodeConvert(NpgsqlException ne) {
-			switch(ne.Code) {
+			PostgresException pe = ne as PostgresException;
+			switch(pe != null ? pe.SqlState : null) {
 				case POSTGRE_SUCCESSFUL:
 					_ErrorCode = 0;
 					_ErrorMessage = "";
@@ -711,7 +713,7 @@ namespace DatabaseLibrary_Npgsql
 					break;
 				default:
 					_ErrorCode = 999;
-					_ErrorMessage = string.Format("{0} ({1})", ne.Message, ne.ErrorSql);
+					_ErrorMessage = string.Format("{0} ({1})", ne.Message, pe != null ? pe.Statement : null);
 					break;
 			}
 		}
