@@ -166,8 +166,8 @@ namespace SmtpSSL
                     // MAIL FROM, RCPT TOのエンベロープ送信処理を実行
                     try
                     {
-                        // MAIL FROM and RCPT TO use the SSL stream, so every send type must have
-                        // ended SmtpOpenEhlo on an SslStream.
+                        // MAIL FROM and RCPT TO go over the SslStream, or over the plain stream
+                        // when sendType 0 opened no SslStream.
                         ret = smtp.SmtpEnvelopeSSL(mailMsg);
                     }
                     catch (Exception ex)

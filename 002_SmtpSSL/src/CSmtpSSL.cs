@@ -505,6 +505,9 @@ namespace SmtpSSL
 		/// <returns></returns>
 		private bool SendAndReceiveSsl(string command, string successRes)
 		{
+			// Without an SslStream (sendType 0) the exchange goes over the plain stream.
+			if (_StreamSSL == null) { return SendAndReceive(command, successRes); }
+
 			_ResponseMsg = String.Empty;
 
 			try
@@ -659,9 +662,9 @@ namespace SmtpSSL
 				}
 			}
 
-			// In implicit-TLS mode the greeting was already read over TLS, so only EHLO/HELO
+			// In implicit-TLS and plain mode the greeting was already read, so only EHLO/HELO
 			// remains.
-			if (sendType == (int)CSendMailSsl.SendType.Ssl)
+			if (sendType != (int)CSendMailSsl.SendType.StartTls)
 			{
 				if (ret)
 				{
