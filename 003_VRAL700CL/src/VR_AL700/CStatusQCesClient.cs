@@ -479,6 +479,14 @@ namespace VR_AL700
             return ret;
         }
 
+        /// <summary>
+        /// 種類別個数の区分(DeleteQueue に渡すと、その1件だけを削除する長さになる)
+        /// </summary>
+        public static class CountAlarmKind
+        {
+            public const int Information = 1;
+        }
+
         //発生ログ情報
         public struct tStatusQueue
         {

@@ -4,6 +4,7 @@ using System.Text;
 using System.Net;
 using System.Net.Sockets;
 using VR_AL700CL;
+using DatabaseLibrary_Npgsql;
 
 namespace VR_AL700
 {
@@ -1646,9 +1647,8 @@ namespace VR_AL700
             {
                 evnw = new CEventLogNpgsql(DeviceType.VR700);
             }
-            CDatabaseNpgsql evDB = new CDatabaseNpgsql();
+            CPostgreSQL evDB = new CPostgreSQL(_RemoteIP, CPostgreSQL.CONN_INFO_PORT);
             evnw.SearchLimitNum = MAX_DB_LOGREAD;
-            evDB.DbHostName = _RemoteIP;
 
             try
             {
@@ -1690,9 +1690,8 @@ namespace VR_AL700
             {
                 evnw = new CEventLogNpgsql(DeviceType.VR700);
             }
-            CDatabaseNpgsql evDB = new CDatabaseNpgsql();
+            CPostgreSQL evDB = new CPostgreSQL(_RemoteIP, CPostgreSQL.CONN_INFO_PORT);
             evnw.SearchLimitNum = MAX_DB_LOGREAD;
-            evDB.DbHostName = _RemoteIP;
 
             try
             {

@@ -230,4 +230,34 @@ namespace VR_AL700
         Record
     }
     #endregion LogSubType
+
+    #region LogCategory
+    /// <summary>
+    /// ログの分類
+    /// </summary>
+    public enum LogCategory
+    {
+        AlarmServer
+    }
+    #endregion LogCategory
+
+    #region LogGroup
+    /// <summary>
+    /// ログのグループ
+    /// </summary>
+    public static class LogGroup
+    {
+        public const int CesClient = 1;
+    }
+    #endregion LogGroup
+
+    #region TextBoxType
+    /// <summary>
+    /// CTextBox.TextBox_Type_State の入力制限 (2:半角)
+    /// </summary>
+    public static class TextBoxType
+    {
+        public const int ALPHA_NUMERIC = 2;
+    }
+    #endregion TextBoxType
 }

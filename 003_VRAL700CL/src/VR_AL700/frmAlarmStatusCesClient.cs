@@ -4,9 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using VR_AL700CL;
-using DatabaseLibrary;
-using DatabaseLibrary.SQL;
-using DatabaseLibrary.PostgreSQL;
+using DatabaseLibrary_Npgsql;
 
 namespace VR_AL700
 {

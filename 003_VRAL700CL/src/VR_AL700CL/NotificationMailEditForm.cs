@@ -2,7 +2,7 @@ using System;
 using System.Net.Mail;
 using System.Windows.Forms;
 
-using CCesSetting;
+using static VR_AL700CL.CCesSetting;
 using VR_AL700;
 
 namespace VR_AL700CL

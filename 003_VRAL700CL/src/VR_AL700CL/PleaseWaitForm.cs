@@ -5,15 +5,6 @@ using VR_AL700;
 
 namespace VR_AL700CL
 {
-    #region enum定義
-    // 待つ動作
-    public enum ActionWaitType
-    {
-        Setting,
-        SetFormStart
-    }
-    #endregion
-
     public partial class PleaseWaitForm : Form
     {
         #region 定数、変数宣言

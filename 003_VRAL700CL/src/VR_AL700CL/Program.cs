@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using VR_AL700;
-using CCesSetting;
+using static VR_AL700CL.CCesSetting;
 using System.Threading;
 
 namespace VR_AL700CL

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using VR_CM700CL;
-using VR_CM700;
 
 namespace VR_AL700CL
 {
