@@ -318,11 +318,6 @@ namespace VR_AL700
                 Send(prEditCertify());
                 System.Threading.Thread.Sleep(_ConnectStayTime);
 
-                if (_recvCount > 0)
-                {
-                    prCheckCertify(_RecvInfoNew[0].bData);
-                }
-
                 Close();
 
                 System.Threading.Thread.Sleep(1000);

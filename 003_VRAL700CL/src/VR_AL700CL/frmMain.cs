@@ -680,6 +680,7 @@ namespace VR_AL700CL
                 frmSessionMain.UdpLocalPort = _Settings.SettingValue.PortAlarmClient;
                 frmSessionMain.UdpRemotePort = _Settings.SettingValue.PortAlarm;
                 frmSessionMain.m_Setting = _Settings.m_Setting;
+                VR_AL700.CLogFile.LogSaveDay = _Settings.SettingValue.LogSaveDay;
 
                 // システム監視開始
                 if (_Settings.SettingValue.CesConnectMode)

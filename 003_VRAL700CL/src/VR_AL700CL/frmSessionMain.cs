@@ -1250,10 +1250,10 @@ namespace VR_AL700CL
 
                 stSession[session].AlarmInfoTimeNew = DateTime.MinValue;
 
-                // New buffers are allocated rather than cleared: 96 board bytes and 12 channel
+                // New buffers are allocated rather than cleared: 12 board bytes and 96 channel
                 // bytes. Any reference the status view still holds keeps the old data.
-                stSession[session].BoardKind = new byte[96];
-                stSession[session].ChannelStatus = new byte[12];
+                stSession[session].BoardKind = new byte[12];
+                stSession[session].ChannelStatus = new byte[96];
 
                 if (stSession[session].watchStatus != WatchStatus.Local)
                 {

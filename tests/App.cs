@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VR_AL700CL;
+using VR_CM700CL;
+using Xunit;
+
+// The program's tests share one process-wide program (its windows are singletons), so they run
+// one after another in this collection.
+[CollectionDefinition("App")]
+public class AppCollection : ICollectionFixture<App> { }
+
+// Starts the program as Program.Main does with /DEBUG (frmMain on its own UI thread under Xvfb),
+// with a settings file whose recorders are stubs/recorder on 127.0.0.1 and 127.0.0.2.
+public sealed class App : IDisposable
+{
+    public const int RecorderPort = 12700;
+    public static readonly string SettingPath = CConsts.GetSettingFilePath(CConsts.AppType.Alarm);
+    public static readonly string SoundLog = Environment.GetEnvironmentVariable("WINMM_STUB_LOG") ?? "/tmp/winmm-stub.log";
+    public frmMain Main;
+    public readonly Recorder Rec1 = new Recorder("127.0.0.1", "");
+    public readonly Recorder Rec2 = new Recorder("127.0.0.2", "");
+
+    public App()
+    {
+        var setting = new CSetting();
+        setting.SettingValue.PortAlarm400 = RecorderPort;
+        setting.SettingValue.CesConnectMode = false;
+        setting.VRList.Add(new CConsts.VRInfo { Name = "REC1", IP = "127.0.0.1" });
+        setting.VRList.Add(new CConsts.VRInfo { Name = "REC2", IP = "127.0.0.2" });
+        CSettingFile.Save(CConsts.AppType.Alarm, setting);
+        File.Delete(SoundLog);
+
+        var ready = new ManualResetEvent(false);
+        var ui = new Thread(() =>
+        {
+            Program.DebugMode = true;
+            Main = new frmMain();
+            ready.Set();
+            Application.Run();
+        });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.IsBackground = true;
+        ui.Start();
+        ready.WaitOne();
+    }
+
+    public T Ui<T>(Func<T> f) { return (T)Main.Invoke(f); }
+    public void Ui(Action a) { Main.Invoke(a); }
+
+    public static void WaitUntil(Func<bool> cond, int seconds = 30, string what = "condition")
+    {
+        var sw = Stopwatch.StartNew();
+        while (!cond())
+        {
+            if (sw.Elapsed.TotalSeconds > seconds) throw new TimeoutException(what);
+            Thread.Sleep(100);
+        }
+    }
+
+    // Answers the next message box (or modal form) by clicking the button with this text
+    public void Answer(string buttonText)
+    {
+        new Thread(() =>
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                Thread.Sleep(100);
+                bool done = Ui(() =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        var b = Find<Button>(f).FirstOrDefault(x => x.Text.Replace("&", "") == buttonText && x.Visible);
+                        if (b != null && f.Modal) { b.PerformClick(); return true; }
+                    }
+                    return false;
+                });
+                if (done) return;
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    public static System.Collections.Generic.IEnumerable<T> Find<T>(Control root) where T : Control
+    {
+        foreach (Control c in root.Controls)
+        {
+            if (c is T) yield return (T)c;
+            foreach (var d in Find<T>(c)) yield return d;
+        }
+    }
+
+    public void Dispose()
+    {
+        Rec1.Dispose();
+        Rec2.Dispose();
+    }
+}
+
+// stubs/recorder/recorder.js on HOST:RecorderPort, driven through its standard input
+public sealed class Recorder : IDisposable
+{
+    readonly string _host, _options;
+    Process _proc;
+
+    public Recorder(string host, string options) { _host = host; _options = options; Start(); }
+
+    public void Start()
+    {
+        _proc = Process.Start(new ProcessStartInfo("node",
+            $"\"{Path.Combine(Peers.Root, "stubs", "recorder", "recorder.js")}\" {App.RecorderPort} --host {_host} {_options}")
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+        _proc.StandardOutput.ReadLine();
+    }
+
+    public void Send(string line)
+    {
+        _proc.StandardInput.WriteLine(line);
+        _proc.StandardInput.Flush();
+        _proc.StandardOutput.ReadLine();
+    }
+
+    public void Stop() { try { _proc.Kill(); _proc.WaitForExit(); } catch (InvalidOperationException) { } }
+    public void Dispose() { Stop(); }
+}
