@@ -72,6 +72,9 @@ public class TcpPollingTests
         var list = _app.Ui(() => App.Find<DataGridView>(detail).First());
         Assert.Equal("警告", _app.Ui(() => list[1, 0].Value as string));
         Assert.StartsWith("fan stopped", _app.Ui(() => App.Find<Label>(detail).First(l => l.Name == "lblAlarmMessage").Text));
+        // 回線: the VR-464 frame's channel bytes give slot 1 an analogue board whose 8 channels are in use
+        App.WaitUntil(() => _app.Ui(() => App.Find<Button>(detail).Any(b => b.Text.StartsWith(" 1 : アナログ"))), 10, "slot view");
+        Assert.Equal(" 8 ( 8)", _app.Ui(() => App.Find<Label>(detail).First(l => l.Text.StartsWith(" 8 (")).Text));
         // the designer hides ｱﾗｰﾑﾘｾｯﾄ, so its handler is called as the button would
         _app.Ui(() => typeof(frmAlarmStatusCesClient).GetMethod("btnAlarmStatusReset_Click",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(detail, new object[] { null, null }));
