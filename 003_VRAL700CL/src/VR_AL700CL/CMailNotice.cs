@@ -1090,10 +1090,9 @@ namespace VR_AL700CL
                 int errNo = 0;
 
                 // The encrypted path is used only when encryption is set and SMTP authentication
-                // is on in the current global settings, which are read here rather than from the
-                // copy held by this object; in every other case the unencrypted CSmtp path is
-                // used.
-                if (_tAlarmReport.SMTPEncryption > 0 && CCesSetting.m_Setting.Alarm_Report.SMTPAuthentication == SelectFlag.On)
+                // is on in the report settings this object was given; in every other case the
+                // unencrypted CSmtp path is used.
+                if (_tAlarmReport.SMTPEncryption > 0 && _tAlarmReport.SMTPAuthentication == (int)SelectFlag.On)
                 {
                     if (!CSendMailSsl.MailSendSsl(mSendTo, _tAlarmReport.MailAdr, _tAlarmReport.SMTPAccount, _tAlarmReport.SMTPPassword, _tAlarmReport.SMTP_Server, _tAlarmReport.SMTP_Port, TEXT_SUBJECT, mBody, _tAlarmReport.SMTPEncryption, ref message, ref errNo))
                     {
