@@ -131,7 +131,7 @@ namespace VR_AL700
                 _LastPoll[session] = DateTime.Now;
                 conn.prTcpConnect(frmSessionMain.Instance.tStatusQ[session]);
                 int wait = CONNECT_START_WAIT + CONNECT_STAY_TIME + CONNECT_END_WAIT + Program.TcpPollingInterval;
-                for (int elapsed = 0; elapsed < wait; elapsed += 50)
+                for (int elapsed = 0; elapsed < wait && _Running; elapsed += 50)
                 {
                     Thread.Sleep(50);
                 }
