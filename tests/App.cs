@@ -62,8 +62,12 @@ public sealed class App : IDisposable
         }
     }
 
-    // Answers the next message box (or modal form) by clicking the button with this text
-    public void Answer(string buttonText)
+    // The text of the last message box that Answer closed
+    public string LastMessage;
+
+    // Answers the next message box (or modal form, or file dialog with fileName) by clicking the
+    // button with this text
+    public void Answer(string buttonText, string fileName = null)
     {
         new Thread(() =>
         {
@@ -72,16 +76,54 @@ public sealed class App : IDisposable
                 Thread.Sleep(100);
                 bool done = Ui(() =>
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
                     {
                         var b = Find<Button>(f).FirstOrDefault(x => x.Text.Replace("&", "") == buttonText && x.Visible);
-                        if (b != null && f.Modal) { b.PerformClick(); return true; }
+                        if (b == null || !f.Modal) continue;
+                        var text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                        LastMessage = text == null ? f.Text : (string)text.GetValue(f);
+                        if (fileName != null) Find<ComboBox>(f).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                        b.PerformClick();
+                        return true;
                     }
                     return false;
                 });
                 if (done) return;
             }
         }) { IsBackground = true }.Start();
+    }
+
+    // Clicks the button of a modal form whose handler shows a message box, answers it, and
+    // returns the message
+    public string ClickAnswering(Button button, string answer = "OK")
+    {
+        LastMessage = null;
+        Answer(answer);
+        Ui(() => button.PerformClick());
+        return LastMessage;
+    }
+
+    // Opens a modal form through open (run on the UI thread without waiting) and returns it
+    public T OpenModal<T>(Action open) where T : Form
+    {
+        Main.BeginInvoke(open);
+        T form = null;
+        WaitUntil(() => (form = Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null, 30, typeof(T).Name);
+        return form;
+    }
+
+    public static T Control<T>(Control form, string name) where T : Control
+    {
+        return (T)form.Controls.Find(name, true).Single();
+    }
+
+    // Puts the settings file and the program's settings back as they were in saved, and restarts
+    // monitoring with them
+    public void Restore(byte[] saved)
+    {
+        File.WriteAllBytes(SettingPath, saved);
+        var setting = (CSetting)CSerialize.LoadFromBinaryFile(SettingPath);
+        Ui(() => { Main.prConnectEnd(); Main._Settings = setting; Main.prConnectStart(); });
     }
 
     public static System.Collections.Generic.IEnumerable<T> Find<T>(Control root) where T : Control

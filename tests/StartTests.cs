@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using VR_AL700;
 using VR_AL700CL;
@@ -91,8 +93,83 @@ public class StartTests
         }
     }
 
+    [Fact]
+    public void SecondStartExitsAtOnce()
+    {
+        // the first start holds the program's mutex; Mono shares named mutexes inside one process
+        // only, so the second start runs Program.Main in its own AppDomain of this process
+        using (var first = new Mutex(false, Program.PRODUCT_NAME))
+        {
+            Assert.True(first.WaitOne(0));
+            var domain = AppDomain.CreateDomain("second", null, AppDomain.CurrentDomain.SetupInformation);
+            var second = Task.Run(() => domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VR_AL700CL.exe")));
+            Assert.True(second.Wait(15000), "the second start kept running");
+            first.ReleaseMutex();
+            AppDomain.Unload(domain);
+        }
+    }
+
+    [Fact]
+    public void ExitAsksAndYesEndsTheProgram()
+    {
+        var domain = AppDomain.CreateDomain("exit", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            var program = (ProgramInDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramInDomain).Assembly.FullName, typeof(ProgramInDomain).FullName);
+            program.Start();
+            program.Exit("No");
+            Assert.False(program.Ended(2000));
+            program.Exit("Yes");
+            Assert.True(program.Ended(20000), "the program kept running");
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
     ToolStripMenuItem Item(string text)
     {
         return ((ToolStripMenuItem)_app.Main.ContextMenuStrip.Items[7]).DropDownItems.Cast<ToolStripMenuItem>().First(i => i.Text == text);
     }
+}
+
+// frmMain as Program.Main runs it (without /DEBUG), in an AppDomain of its own so that
+// Application.Exit ends that program only
+public class ProgramInDomain : MarshalByRefObject
+{
+    frmMain _main;
+    Thread _ui;
+
+    public void Start()
+    {
+        var ready = new ManualResetEvent(false);
+        _ui = new Thread(() => { _main = new frmMain(); _main.Handle.ToString(); ready.Set(); Application.Run(); });
+        _ui.SetApartmentState(ApartmentState.STA);
+        _ui.IsBackground = true;
+        _ui.Start();
+        ready.WaitOne();
+    }
+
+    // clicks 終了 and answers its question
+    public void Exit(string answer)
+    {
+        new Thread(() =>
+        {
+            for (int i = 0; i < 100 && _ui.IsAlive; i++)
+            {
+                Thread.Sleep(100);
+                bool done = (bool)_main.Invoke((Func<bool>)(() =>
+                {
+                    var b = Application.OpenForms.Cast<Form>().Where(f => f.Modal).SelectMany(f => App.Find<Button>(f)).FirstOrDefault(x => x.Text == answer);
+                    b?.PerformClick();
+                    return b != null;
+                }));
+                if (done) return;
+            }
+        }) { IsBackground = true }.Start();
+        _main.Invoke((Action)(() => _main._notifyIcon.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "終了(&X)").PerformClick()));
+    }
+
+    public bool Ended(int milliseconds) { return _ui.Join(milliseconds); }
 }

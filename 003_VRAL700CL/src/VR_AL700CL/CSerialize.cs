@@ -40,11 +40,12 @@ namespace VR_AL700CL
 
             newStream.Close();
 
-            FileStream readStream = new FileStream(binaryFilePath, FileMode.Open, FileAccess.Read);
-
-            object ret = (object)f.Deserialize(readStream);
-
-            readStream.Close();
+            object ret;
+            // closed also when the file is not a settings file, so that the next load can write the work file again
+            using (FileStream readStream = new FileStream(binaryFilePath, FileMode.Open, FileAccess.Read))
+            {
+                ret = (object)f.Deserialize(readStream);
+            }
 
             File.Delete(binaryFilePath);
 
