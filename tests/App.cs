@@ -148,12 +148,14 @@ public sealed class Recorder : IDisposable
     readonly string _host, _options;
     Process _proc;
 
-    public Recorder(string host, string options) { _host = host; _options = options; Start(); }
+    readonly int _port;
+
+    public Recorder(string host, string options, int port = App.RecorderPort) { _host = host; _options = options; _port = port; Start(); }
 
     public void Start()
     {
         _proc = Process.Start(new ProcessStartInfo("node",
-            $"\"{Path.Combine(Peers.Root, "stubs", "recorder", "recorder.js")}\" {App.RecorderPort} --host {_host} {_options}")
+            $"\"{Path.Combine(Peers.Root, "stubs", "recorder", "recorder.js")}\" {_port} --host {_host} {_options}")
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
         _proc.StandardOutput.ReadLine();
     }

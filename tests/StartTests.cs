@@ -172,4 +172,7 @@ public class ProgramInDomain : MarshalByRefObject
     }
 
     public bool Ended(int milliseconds) { return _ui.Join(milliseconds); }
+
+    // runs f on the program's UI thread (f must capture nothing, so that it crosses the domains)
+    public T Ui<T>(Func<T> f) { return (T)_main.Invoke(f); }
 }

@@ -928,10 +928,14 @@ namespace VR_AL700
             try
             {
                 eventlog.ID = _EventLogIdCount++;
-                eventlog.HostName = _RemoteIP;
-                eventlog.ID_Logger = frmSessionMain.Instance.stSession[_SessionID].LoggerID;
-                eventlog.ID_Group = frmSessionMain.Instance.stSession[_SessionID].GroupID;
-                eventlog.UserName = "";
+                // 監視サーバのログ(ホスト名あり)は、経由する装置のID・名前のまま渡す
+                if (frmSessionMain.Instance.stSession[_SessionID].watchStatus != WatchStatus.CESCL || eventlog.HostName == null)
+                {
+                    eventlog.HostName = _RemoteIP;
+                    eventlog.ID_Logger = frmSessionMain.Instance.stSession[_SessionID].LoggerID;
+                    eventlog.ID_Group = frmSessionMain.Instance.stSession[_SessionID].GroupID;
+                    eventlog.UserName = "";
+                }
                 frmSessionMain.Instance.prAddEventLog(_SessionID, eventlog);
             }
             catch (Exception ex)
