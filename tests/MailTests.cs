@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using VR_AL700;
+using VR_AL700CL;
+using VR_Cryptography;
+using Xunit;
+
+// Alarm and status mail: frmMain's minute pass, CMailNotice, 002 for TLS and CSmtp for plain mail,
+// against stubs/smtp (and dovecot for POP before SMTP)
+[Collection("App")]
+public class MailTests
+{
+    readonly App _app;
+    public MailTests(App app) { _app = app; }
+
+    static CSetting.INFO_SETTING Report(int port)
+    {
+        var s = new CSetting().m_Setting;
+        s.Alarm_Report.SendReport = SelectFlag.On;
+        s.Alarm_Report.SMTP_Server = "localhost";
+        s.Alarm_Report.SMTP_Port = port;
+        s.Alarm_Report.MailAdr = "alarm@example.com";
+        s.Alarm_Report.SMTPAccount = "smtpuser";
+        s.Alarm_Report.SMTPPassword = CCryptography.EncryptString("smtppass");
+        s.Alarm_Report.SMTPAccountPOP3 = SMTPAccountPOP3Use.Smtp;
+        s.Alarm_Report.POP3_Server = "127.0.0.1";
+        s.Alarm_Report.POP3_Port = 11110;
+        s.Alarm_Report.Account = "popuser";
+        s.Alarm_Report.Password = CCryptography.EncryptString("poppass");
+        s.Alarm_Report_Mail[0].MailAdr = "ops0@example.com";
+        s.Alarm_Report_Mail[0].Report = SelectFlag.On;
+        s.Alarm_Report_Mail[0].SystemReport = SelectFlag.On;
+        s.Alarm_Report_Mail[0].CheckReport = SelectFlag.On;
+        s.Alarm_Report_Mail[1].MailAdr = "ops1@example.com";
+        s.Alarm_Report_Mail[1].Report = SelectFlag.On;
+        s.Alarm_Report_Mail[1].SystemReport = SelectFlag.Off;
+        s.Alarm_Report_Mail[1].CheckReport = SelectFlag.Off;
+        return s;
+    }
+
+    void Apply(CSetting.INFO_SETTING s)
+    {
+        _app.Ui(() => { _app.Main._Settings.m_Setting = s; frmSessionMain.m_Setting = s; });
+    }
+
+    // the timer's once-a-minute pass runs at its next tick
+    void MinutePass()
+    {
+        _app.Ui(() => typeof(frmMain).GetField("_LastCheckedTimeMinute", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(_app.Main, -1));
+    }
+
+    [Fact]
+    public void DisconnectAlarmIsMailedToItsRecipientsInsideTheSendWindow()
+    {
+        var s = Report(12620);
+        s.Alarm_Report.TimeSetting = SelectFlag.On;
+        DateTime later = DateTime.Now.AddHours(2);
+        s.Alarm_Report.StartTime_Hour = later.Hour;
+        s.Alarm_Report.EndTime_Hour = later.AddHours(1).Hour;
+        using (var smtp = new Peers.Smtp(12620, ""))
+        {
+            try
+            {
+                Apply(s);
+                App.WaitUntil(() => frmSessionMain.Instance.stSession[1].connectStatus == ConnectStatus.Connect_Stay, 40, "REC2 connected");
+                _app.Rec2.Stop();
+                App.WaitUntil(() => frmSessionMain.Instance.stSession[1].alarmInfo == AlarmInfo.NoConnect_ConnectedNG, 60, "disconnect alarm");
+
+                // outside the send window nothing is sent
+                MinutePass();
+                Thread.Sleep(4000);
+                Assert.Empty(smtp.Mails());
+
+                // the window opens: one mail, to the recipient ticked for connect alarms only
+                s.Alarm_Report.StartTime_Hour = DateTime.Now.AddHours(-1).Hour;
+                s.Alarm_Report.EndTime_Hour = DateTime.Now.AddHours(1).Hour;
+                Apply(s);
+                MinutePass();
+                var mail = smtp.WaitMails(1, 30).Single();
+                Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+                Assert.Equal("alarm@example.com", mail.From);
+                Assert.Equal("VR-AL900CL Mail Notification", mail.Subject);
+                Assert.Contains("[イベント]", mail.Body);
+                Assert.Contains("接続アラーム", mail.Body);
+                Assert.Contains("REC2", mail.Body);
+                Thread.Sleep(2000);
+                Assert.Single(smtp.Mails());
+            }
+            finally
+            {
+                Apply(new CSetting().m_Setting);
+                _app.Rec2.Start();
+            }
+        }
+    }
+
+    [Fact]
+    public void StatusReportIsMailedAtItsTimeToItsRecipients()
+    {
+        var s = Report(12621);
+        using (var smtp = new Peers.Smtp(12621, ""))
+        {
+            try
+            {
+                s.Alarm_Report.CheckSendTime_Hour = DateTime.Now.Hour;
+                s.Alarm_Report.CheckSendTime_Minute = DateTime.Now.Minute;
+                Apply(s);
+                MinutePass();
+                var mail = smtp.WaitMails(1, 30).Single();
+                Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+                Assert.Contains("[アラーム情報]", mail.Body);
+            }
+            finally
+            {
+                Apply(new CSetting().m_Setting);
+            }
+        }
+    }
+
+    // one queued disconnect event of REC2, sent as frmMain's minute pass sends the queue
+    static void SendQueue(CSetting.INFO_SETTING s)
+    {
+        var ev = new CEventLog.t_Event_Log();
+        ev.LogDateTime = DateTime.Now;
+        ev.Code = 0x05100000;
+        ev.Type = 2;
+        ev.Show = 1;
+        ev.Source = "AL900CL";
+        ev.Message = "通話録音装置と接続できません。";
+        ev.Notes = "";
+        var mail = new CMailNotice(s);
+        mail.prAddSendQMail(1, ev);
+        mail.prSendSendQMail();
+    }
+
+    [Theory]
+    [InlineData(1, "--secure --auth PLAIN --user smtpuser --pass smtppass")]
+    [InlineData(2, "--starttls --auth LOGIN --user smtpuser --pass smtppass")]
+    [InlineData(0, "--auth CRAM-MD5 --user smtpuser --pass smtppass")]
+    public void EncryptionAndAuthentication(int encryption, string server)
+    {
+        var s = Report(12622 + encryption);
+        s.Alarm_Report.SMTPAuthentication = SelectFlag.On;
+        s.Alarm_Report.SMTP_Encryption = encryption;
+        using (var smtp = new Peers.Smtp(12622 + encryption, server))
+        {
+            SendQueue(s);
+            var mail = smtp.WaitMails(1, 30).Single();
+            Assert.Equal("smtpuser", mail.User);
+            Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+        }
+    }
+
+    [Fact]
+    public void PopBeforeSmtp()
+    {
+        var s = Report(12625);
+        s.Alarm_Report.POPbeforeSMTP = SelectFlag.On;
+        using (var smtp = new Peers.Smtp(12625, ""))
+        {
+            SendQueue(s);
+            Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
+        }
+    }
+
+    [Fact]
+    public void WrongPasswordIsLogged()
+    {
+        var s = Report(12626);
+        s.Alarm_Report.SMTPAuthentication = SelectFlag.On;
+        s.Alarm_Report.SMTPPassword = CCryptography.EncryptString("wrong");
+        string log = Path.Combine(CLogFile.GetLogFolder(LogWriteTo.MAIL).Replace('\\', '/'), DateTime.Now.ToString("yyyyMMdd") + ".log");
+        long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+        Func<string> added = () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
+        using (var smtp = new Peers.Smtp(12626, "--auth PLAIN --user smtpuser --pass smtppass"))
+        {
+            SendQueue(s);
+            App.WaitUntil(() => added().Contains("メール送信失敗") && added().Contains("ops0@example.com"), 30, "failure logged");
+            Assert.Empty(smtp.Mails());
+        }
+    }
+}
