@@ -59,9 +59,9 @@ namespace VR_AL700CL
             lvVRList.SelectedIndexChanged += new EventHandler(lvVRList_SelectedIndexChanged);
 
             prAddLabel("装置名", 12, 217);
-            prPlace(txtName, 100, 214, 200);
+            prPlace(txtName, 150, 214, 200);
             prAddLabel("IPアドレス", 12, 245);
-            prPlace(txtIP, 100, 242, 200);
+            prPlace(txtIP, 150, 242, 200);
             txtIP.MaxLength = 15;
 
             prAddButton(btnAdd, "追加", 12, 280, btnAdd_Click);
