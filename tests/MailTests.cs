@@ -119,8 +119,9 @@ public class MailTests
         }
     }
 
-    // one queued disconnect event of REC2, sent as frmMain's minute pass sends the queue
-    static void SendQueue(CSetting.INFO_SETTING s)
+    // one disconnect event of REC2 queued as frmSessionMain queues it, then frmMain's minute pass
+    // with the report settings s
+    void SendQueue(CSetting.INFO_SETTING s)
     {
         var ev = new CEventLog.t_Event_Log();
         ev.LogDateTime = DateTime.Now;
@@ -130,9 +131,9 @@ public class MailTests
         ev.Source = "AL900CL";
         ev.Message = "通話録音装置と接続できません。";
         ev.Notes = "";
-        var mail = new CMailNotice(s);
-        mail.prAddSendQMail(1, ev);
-        mail.prSendSendQMail();
+        new CMailNotice(s).prAddSendQMail(1, ev);
+        Apply(s);
+        MinutePass();
     }
 
     [Theory]
@@ -146,10 +147,17 @@ public class MailTests
         s.Alarm_Report.SMTP_Encryption = encryption;
         using (var smtp = new Peers.Smtp(12622 + encryption, server))
         {
-            SendQueue(s);
-            var mail = smtp.WaitMails(1, 30).Single();
-            Assert.Equal("smtpuser", mail.User);
-            Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+            try
+            {
+                SendQueue(s);
+                var mail = smtp.WaitMails(1, 30).Single();
+                Assert.Equal("smtpuser", mail.User);
+                Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+            }
+            finally
+            {
+                Apply(new CSetting().m_Setting);
+            }
         }
     }
 
@@ -160,8 +168,15 @@ public class MailTests
         s.Alarm_Report.POPbeforeSMTP = SelectFlag.On;
         using (var smtp = new Peers.Smtp(12625, ""))
         {
-            SendQueue(s);
-            Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
+            try
+            {
+                SendQueue(s);
+                Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
+            }
+            finally
+            {
+                Apply(new CSetting().m_Setting);
+            }
         }
     }
 
@@ -176,9 +191,16 @@ public class MailTests
         Func<string> added = () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
         using (var smtp = new Peers.Smtp(12626, "--auth PLAIN --user smtpuser --pass smtppass"))
         {
-            SendQueue(s);
-            App.WaitUntil(() => added().Contains("メール送信失敗") && added().Contains("ops0@example.com"), 30, "failure logged");
-            Assert.Empty(smtp.Mails());
+            try
+            {
+                SendQueue(s);
+                App.WaitUntil(() => added().Contains("メール送信失敗") && added().Contains("ops0@example.com"), 30, "failure logged");
+                Assert.Empty(smtp.Mails());
+            }
+            finally
+            {
+                Apply(new CSetting().m_Setting);
+            }
         }
     }
 }
