@@ -10,10 +10,13 @@ using Xunit;
 // Alarm and status mail: frmMain's minute pass, CMailNotice, 002 for TLS and CSmtp for plain mail,
 // against stubs/smtp (and dovecot for POP before SMTP)
 [Collection("App")]
-public class MailTests
+public class MailTests : IDisposable
 {
     readonly App _app;
     public MailTests(App app) { _app = app; }
+
+    // each test applies its report settings; the defaults come back after it
+    public void Dispose() { Apply(new CSetting().m_Setting); }
 
     static CSetting.INFO_SETTING Report(int port)
     {
@@ -90,7 +93,6 @@ public class MailTests
             }
             finally
             {
-                Apply(new CSetting().m_Setting);
                 _app.Rec2.Start();
             }
         }
@@ -102,20 +104,13 @@ public class MailTests
         var s = Report(12621);
         using (var smtp = new Peers.Smtp(12621, ""))
         {
-            try
-            {
-                s.Alarm_Report.CheckSendTime_Hour = DateTime.Now.Hour;
-                s.Alarm_Report.CheckSendTime_Minute = DateTime.Now.Minute;
-                Apply(s);
-                MinutePass();
-                var mail = smtp.WaitMails(1, 30).Single();
-                Assert.Equal(new[] { "ops0@example.com" }, mail.To);
-                Assert.Contains("[アラーム情報]", mail.Body);
-            }
-            finally
-            {
-                Apply(new CSetting().m_Setting);
-            }
+            s.Alarm_Report.CheckSendTime_Hour = DateTime.Now.Hour;
+            s.Alarm_Report.CheckSendTime_Minute = DateTime.Now.Minute;
+            Apply(s);
+            MinutePass();
+            var mail = smtp.WaitMails(1, 30).Single();
+            Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+            Assert.Contains("[アラーム情報]", mail.Body);
         }
     }
 
@@ -147,17 +142,10 @@ public class MailTests
         s.Alarm_Report.SMTP_Encryption = encryption;
         using (var smtp = new Peers.Smtp(12622 + encryption, server))
         {
-            try
-            {
-                SendQueue(s);
-                var mail = smtp.WaitMails(1, 30).Single();
-                Assert.Equal("smtpuser", mail.User);
-                Assert.Equal(new[] { "ops0@example.com" }, mail.To);
-            }
-            finally
-            {
-                Apply(new CSetting().m_Setting);
-            }
+            SendQueue(s);
+            var mail = smtp.WaitMails(1, 30).Single();
+            Assert.Equal("smtpuser", mail.User);
+            Assert.Equal(new[] { "ops0@example.com" }, mail.To);
         }
     }
 
@@ -168,15 +156,8 @@ public class MailTests
         s.Alarm_Report.POPbeforeSMTP = SelectFlag.On;
         using (var smtp = new Peers.Smtp(12625, ""))
         {
-            try
-            {
-                SendQueue(s);
-                Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
-            }
-            finally
-            {
-                Apply(new CSetting().m_Setting);
-            }
+            SendQueue(s);
+            Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
         }
     }
 
@@ -191,16 +172,9 @@ public class MailTests
         Func<string> added = () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
         using (var smtp = new Peers.Smtp(12626, "--auth PLAIN --user smtpuser --pass smtppass"))
         {
-            try
-            {
-                SendQueue(s);
-                App.WaitUntil(() => added().Contains("メール送信失敗") && added().Contains("ops0@example.com"), 30, "failure logged");
-                Assert.Empty(smtp.Mails());
-            }
-            finally
-            {
-                Apply(new CSetting().m_Setting);
-            }
+            SendQueue(s);
+            App.WaitUntil(() => added().Contains("メール送信失敗") && added().Contains("ops0@example.com"), 30, "failure logged");
+            Assert.Empty(smtp.Mails());
         }
     }
 }

@@ -8,10 +8,14 @@ using Xunit;
 
 // The settings screens as the tray menu opens them: 設定, 接続先, メール通報, 登録値
 [Collection("App")]
-public class SettingsTests
+public class SettingsTests : IDisposable
 {
     readonly App _app;
+    readonly byte[] _saved = File.ReadAllBytes(App.SettingPath);
     public SettingsTests(App app) { _app = app; }
+
+    // the settings file and the program's settings come back as they were before each test
+    public void Dispose() { _app.Restore(_saved); }
 
     static CSetting Saved() { return (CSetting)CSerialize.LoadFromBinaryFile(App.SettingPath); }
 
@@ -33,104 +37,88 @@ public class SettingsTests
     [Fact]
     public void SettingDialogChecksPortsAndRestartsMonitoring()
     {
-        byte[] saved = File.ReadAllBytes(App.SettingPath);
-        try
-        {
-            var frm = Open<frmSetting>("設定(&S)");
-            Assert.False(_app.Ui(() => Menu("設定(&S)").Enabled));
-            Set(frm, "txtPortAlarm400", "");
-            Assert.Equal("ポート番号を入力してください。", _app.ClickAnswering(Button(frm, "OK")));
-            Set(frm, "txtPortAlarm400", "65536");
-            Assert.Equal("有効なポート番号を入力してください。", _app.ClickAnswering(Button(frm, "OK")));
+        var frm = Open<frmSetting>("設定(&S)");
+        Assert.False(_app.Ui(() => Menu("設定(&S)").Enabled));
+        Set(frm, "txtPortAlarm400", "");
+        Assert.Equal("ポート番号を入力してください。", _app.ClickAnswering(Button(frm, "OK")));
+        Set(frm, "txtPortAlarm400", "65536");
+        Assert.Equal("有効なポート番号を入力してください。", _app.ClickAnswering(Button(frm, "OK")));
 
-            // a changed port asks first; No keeps the settings as they are
-            Set(frm, "txtPortAlarm400", "12701");
-            Assert.Contains("通話録音装置の登録が変更されている", _app.ClickAnswering(Button(frm, "OK"), "No"));
-            Assert.Equal(App.RecorderPort, Saved().SettingValue.PortAlarm400);
-            Assert.True(_app.Ui(() => Menu("設定(&S)").Enabled));
+        // a changed port asks first; No keeps the settings as they are
+        Set(frm, "txtPortAlarm400", "12701");
+        Assert.Contains("通話録音装置の登録が変更されている", _app.ClickAnswering(Button(frm, "OK"), "No"));
+        Assert.Equal(App.RecorderPort, Saved().SettingValue.PortAlarm400);
+        Assert.True(_app.Ui(() => Menu("設定(&S)").Enabled));
 
-            // Yes saves the sound settings and the port and restarts monitoring on it
-            frm = Open<frmSetting>("設定(&S)");
-            _app.Ui(() => App.Control<RadioButton>(frm, "rdbtnBeepAlOnly").Checked = true);
-            Set(frm, "txtPortAlarm400", "12701");
-            _app.ClickAnswering(Button(frm, "OK"), "Yes");
-            Assert.Equal(12701, Saved().SettingValue.PortAlarm400);
-            Assert.Equal(eAlarmOutputKind.ALAlarmOnly, Saved().SettingValue.AlarmOutputKind);
-            Assert.Equal(12701, frmSessionMain.TcpRemotePort);
-            Assert.Equal(eAlarmOutputKind.ALAlarmOnly, frmSessionMain.AlarmOutKind);
-            Assert.Empty(_app.Ui(() => Application.OpenForms.OfType<frmSetting>().ToList()));
+        // Yes saves the sound settings and the port and restarts monitoring on it
+        frm = Open<frmSetting>("設定(&S)");
+        _app.Ui(() => App.Control<RadioButton>(frm, "rdbtnBeepAlOnly").Checked = true);
+        Set(frm, "txtPortAlarm400", "12701");
+        _app.ClickAnswering(Button(frm, "OK"), "Yes");
+        Assert.Equal(12701, Saved().SettingValue.PortAlarm400);
+        Assert.Equal(eAlarmOutputKind.ALAlarmOnly, Saved().SettingValue.AlarmOutputKind);
+        Assert.Equal(12701, frmSessionMain.TcpRemotePort);
+        Assert.Equal(eAlarmOutputKind.ALAlarmOnly, frmSessionMain.AlarmOutKind);
+        Assert.Empty(_app.Ui(() => Application.OpenForms.OfType<frmSetting>().ToList()));
 
-            // キャンセル closes without saving
-            frm = Open<frmSetting>("設定(&S)");
-            Assert.Equal("12701", _app.Ui(() => App.Control<Control>(frm, "txtPortAlarm400").Text));
-            Set(frm, "txtPortAlarm400", "12702");
-            _app.Ui(() => Button(frm, "キャンセル").PerformClick());
-            Assert.Equal(12701, Saved().SettingValue.PortAlarm400);
-            Assert.True(_app.Ui(() => Menu("設定(&S)").Enabled));
-        }
-        finally
-        {
-            _app.Restore(saved);
-        }
+        // キャンセル closes without saving
+        frm = Open<frmSetting>("設定(&S)");
+        Assert.Equal("12701", _app.Ui(() => App.Control<Control>(frm, "txtPortAlarm400").Text));
+        Set(frm, "txtPortAlarm400", "12702");
+        _app.Ui(() => Button(frm, "キャンセル").PerformClick());
+        Assert.Equal(12701, Saved().SettingValue.PortAlarm400);
+        Assert.True(_app.Ui(() => Menu("設定(&S)").Enabled));
     }
 
     [Fact]
     public void ConnectionTargetsAreEditedCheckedAndSaved()
     {
-        byte[] saved = File.ReadAllBytes(App.SettingPath);
-        try
-        {
-            var frm = Open<frmVRList>("接続先(&C)");
-            var list = _app.Ui(() => App.Find<ListView>(frm).Single());
-            Func<string[]> rows = () => _app.Ui(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray());
-            Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2" }, rows());
-            var boxes = _app.Ui(() => App.Find<TextBox>(frm).OrderBy(t => t.Top).ToArray());
-            TextBox ces = boxes[0], name = boxes[1], ip = boxes[2];
+        var frm = Open<frmVRList>("接続先(&C)");
+        var list = _app.Ui(() => App.Find<ListView>(frm).Single());
+        Func<string[]> rows = () => _app.Ui(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray());
+        Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2" }, rows());
+        var boxes = _app.Ui(() => App.Find<TextBox>(frm).OrderBy(t => t.Top).ToArray());
+        TextBox ces = boxes[0], name = boxes[1], ip = boxes[2];
 
-            Assert.Equal("装置名が入力されていません。", _app.ClickAnswering(Button(frm, "追加")));
-            _app.Ui(() => name.Text = "REC3");
-            Assert.Equal("IPアドレスが入力されていません。", _app.ClickAnswering(Button(frm, "追加")));
-            _app.Ui(() => ip.Text = "127.0.0.300");
-            Assert.Equal("有効なIPアドレスを入力してください。", _app.ClickAnswering(Button(frm, "追加")));
-            _app.Ui(() => ip.Text = "127.0.0.2");
-            Assert.Equal("装置名またはIPアドレスは使用されています。", _app.ClickAnswering(Button(frm, "追加")));
-            _app.Ui(() => ip.Text = "127.0.0.3");
-            _app.Ui(() => Button(frm, "追加").PerformClick());
-            Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2", "REC3/127.0.0.3" }, rows());
+        Assert.Equal("装置名が入力されていません。", _app.ClickAnswering(Button(frm, "追加")));
+        _app.Ui(() => name.Text = "REC3");
+        Assert.Equal("IPアドレスが入力されていません。", _app.ClickAnswering(Button(frm, "追加")));
+        _app.Ui(() => ip.Text = "127.0.0.300");
+        Assert.Equal("有効なIPアドレスを入力してください。", _app.ClickAnswering(Button(frm, "追加")));
+        _app.Ui(() => ip.Text = "127.0.0.2");
+        Assert.Equal("装置名またはIPアドレスは使用されています。", _app.ClickAnswering(Button(frm, "追加")));
+        _app.Ui(() => ip.Text = "127.0.0.3");
+        _app.Ui(() => Button(frm, "追加").PerformClick());
+        Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2", "REC3/127.0.0.3" }, rows());
 
-            // change and delete work on the selected row
-            Assert.Equal("装置が選択されていません。", _app.ClickAnswering(Button(frm, "削除")));
-            _app.Ui(() => list.Items[2].Selected = true);
-            Assert.Equal("REC3", _app.Ui(() => name.Text));
-            _app.Ui(() => name.Text = "REC2");
-            Assert.Equal("装置名またはIPアドレスは使用されています。", _app.ClickAnswering(Button(frm, "変更")));
-            _app.Ui(() => name.Text = "REC9");
-            _app.Ui(() => Button(frm, "変更").PerformClick());
-            Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2", "REC9/127.0.0.3" }, rows());
-            _app.Ui(() => list.Items[0].Selected = true);
-            _app.Ui(() => Button(frm, "削除").PerformClick());
-            Assert.Equal(new[] { "REC2/127.0.0.2", "REC9/127.0.0.3" }, rows());
+        // change and delete work on the selected row
+        Assert.Equal("装置が選択されていません。", _app.ClickAnswering(Button(frm, "削除")));
+        _app.Ui(() => list.Items[2].Selected = true);
+        Assert.Equal("REC3", _app.Ui(() => name.Text));
+        _app.Ui(() => name.Text = "REC2");
+        Assert.Equal("装置名またはIPアドレスは使用されています。", _app.ClickAnswering(Button(frm, "変更")));
+        _app.Ui(() => name.Text = "REC9");
+        _app.Ui(() => Button(frm, "変更").PerformClick());
+        Assert.Equal(new[] { "REC1/127.0.0.1", "REC2/127.0.0.2", "REC9/127.0.0.3" }, rows());
+        _app.Ui(() => list.Items[0].Selected = true);
+        _app.Ui(() => Button(frm, "削除").PerformClick());
+        Assert.Equal(new[] { "REC2/127.0.0.2", "REC9/127.0.0.3" }, rows());
 
-            // OK checks the server's address, asks, saves and restarts monitoring with the list
-            _app.Ui(() => ces.Text = "server");
-            Assert.Equal("有効なIPアドレスを入力してください。", _app.ClickAnswering(Button(frm, "OK")));
-            _app.Ui(() => ces.Text = "127.0.0.1");
-            Assert.Contains("通話録音装置の登録が変更されている", _app.ClickAnswering(Button(frm, "OK"), "Yes"));
-            Assert.Equal("127.0.0.1", Saved().SettingValue.CesIPaddress);
-            Assert.Equal(new[] { "REC2", "REC9" }, Saved().VRList.Cast<CConsts.VRInfo>().Select(v => v.Name).ToArray());
-            Assert.Equal(2, frmSessionMain.SessionInfoList.Count);
-            Assert.True(_app.Ui(() => Menu("接続先(&C)").Enabled));
+        // OK checks the server's address, asks, saves and restarts monitoring with the list
+        _app.Ui(() => ces.Text = "server");
+        Assert.Equal("有効なIPアドレスを入力してください。", _app.ClickAnswering(Button(frm, "OK")));
+        _app.Ui(() => ces.Text = "127.0.0.1");
+        Assert.Contains("通話録音装置の登録が変更されている", _app.ClickAnswering(Button(frm, "OK"), "Yes"));
+        Assert.Equal("127.0.0.1", Saved().SettingValue.CesIPaddress);
+        Assert.Equal(new[] { "REC2", "REC9" }, Saved().VRList.Cast<CConsts.VRInfo>().Select(v => v.Name).ToArray());
+        Assert.Equal(2, frmSessionMain.SessionInfoList.Count);
+        Assert.True(_app.Ui(() => Menu("接続先(&C)").Enabled));
 
-            // 閉じる keeps the saved list
-            frm = Open<frmVRList>("接続先(&C)");
-            Assert.Equal("127.0.0.1", _app.Ui(() => App.Find<TextBox>(frm).OrderBy(t => t.Top).First().Text));
-            _app.Ui(() => Button(frm, "閉じる").PerformClick());
-            Assert.True(_app.Ui(() => Menu("接続先(&C)").Enabled));
-        }
-        finally
-        {
-            _app.Restore(saved);
-        }
+        // 閉じる keeps the saved list
+        frm = Open<frmVRList>("接続先(&C)");
+        Assert.Equal("127.0.0.1", _app.Ui(() => App.Find<TextBox>(frm).OrderBy(t => t.Top).First().Text));
+        _app.Ui(() => Button(frm, "閉じる").PerformClick());
+        Assert.True(_app.Ui(() => Menu("接続先(&C)").Enabled));
     }
 
     // メール通報 loads its values inside PleaseWaitForm
@@ -144,88 +132,79 @@ public class SettingsTests
     [Fact]
     public void MailSettingsAreSavedAndComeBack()
     {
-        byte[] saved = File.ReadAllBytes(App.SettingPath);
-        try
+        var form = OpenMailSettings();
+        Assert.Equal(new object[] { "LOGIN", "PLAIN", "CRAM-MD5" }, _app.Ui(() => App.Control<ComboBox>(form, "n_H_SMTP_Authentication_Type").Items.Cast<object>().ToArray()));
+        _app.Ui(() =>
         {
-            var form = OpenMailSettings();
-            Assert.Equal(new object[] { "LOGIN", "PLAIN", "CRAM-MD5" }, _app.Ui(() => App.Control<ComboBox>(form, "n_H_SMTP_Authentication_Type").Items.Cast<object>().ToArray()));
-            _app.Ui(() =>
-            {
-                App.Control<CheckBox>(form, "check_SendReport").Checked = true;
-                App.Control<CheckBox>(form, "check_SMTP_Authentication").Checked = true;
-                App.Control<RadioButton>(form, "radio_SMTP_Set").Checked = true;
-                App.Control<ComboBox>(form, "cboEncryptionType").SelectedIndex = 2;
-            });
-            Set(form, "text_SMTP_Name", "127.0.0.1");
-            Set(form, "text_SMTP_Port", "2525");
-            Set(form, "text_SMTP_Address", "not an address");
-            Set(form, "text_SMTP_User", "smtpuser");
-            Set(form, "text_SMTP_Password", "smtppass");
-            Assert.Equal("送信元アドレスが無効です。", _app.ClickAnswering(Button(form, "OK")));
-            Set(form, "text_SMTP_Address", "alarm@example.com");
+            App.Control<CheckBox>(form, "check_SendReport").Checked = true;
+            App.Control<CheckBox>(form, "check_SMTP_Authentication").Checked = true;
+            App.Control<RadioButton>(form, "radio_SMTP_Set").Checked = true;
+            App.Control<ComboBox>(form, "cboEncryptionType").SelectedIndex = 2;
+        });
+        Set(form, "text_SMTP_Name", "127.0.0.1");
+        Set(form, "text_SMTP_Port", "2525");
+        Set(form, "text_SMTP_Address", "not an address");
+        Set(form, "text_SMTP_User", "smtpuser");
+        Set(form, "text_SMTP_Password", "smtppass");
+        Assert.Equal("送信元アドレスが無効です。", _app.ClickAnswering(Button(form, "OK")));
+        Set(form, "text_SMTP_Address", "alarm@example.com");
 
-            // 通知設定: edit two recipients (with the edit form's checks), delete one, tick the other
-            var notice = _app.OpenModal<Notification>(() => Button(form, "通知設定...").PerformClick());
-            var list = _app.Ui(() => App.Control<ListView>(notice, "list_NoticeMail"));
-            foreach (var row in new[] { 0, 1 })
-            {
-                _app.Ui(() => list.Items[row].Selected = true);
-                var edit = _app.OpenModal<NotificationMailEditForm>(() => Button(notice, "編集").PerformClick());
-                Set(edit, "tbox_MailAdr", "bad@");
-                Assert.Equal("通報先アドレスが無効です。", _app.ClickAnswering(Button(edit, "OK")));
-                Set(edit, "tbox_MailAdr", "ops" + row + "@example.com");
-                _app.Ui(() => App.Control<CheckBox>(edit, "check_System").Checked = true);
-                _app.Ui(() => Button(edit, "OK").PerformClick());
-                _app.Ui(() => list.Items[row].Selected = false);
-            }
-            _app.Ui(() => list.Items[1].Selected = true);
-            _app.Ui(() => Button(notice, "削除").PerformClick());
-            Assert.Equal(new[] { "ops0@example.com", "" }, _app.Ui(() => new[] { list.Items[0].SubItems[1].Text, list.Items[1].SubItems[1].Text }));
-            _app.Ui(() =>
-            {
-                list.Items[0].Checked = true;
-                App.Control<CheckBox>(notice, "check_Use").Checked = true;
-                notice.dTP_NotificationEndTime.Value = DateTime.Today.AddHours(21).AddMinutes(30);
-            });
-            _app.Ui(() => Button(notice, "OK").PerformClick());
-
-            _app.Ui(() => Button(form, "OK").PerformClick());
-            App.WaitUntil(() => _app.Ui(() => !Application.OpenForms.OfType<SettingForm>().Any()), 30, "SettingForm closed");
-
-            var report = _app.Main._Settings.m_Setting;
-            foreach (var s in new[] { report, frmSessionMain.m_Setting, Saved().m_Setting })
-            {
-                Assert.Equal(SelectFlag.On, s.Alarm_Report.SendReport);
-                Assert.Equal("127.0.0.1", s.Alarm_Report.SMTP_Server);
-                Assert.Equal(2525, s.Alarm_Report.SMTP_Port);
-                Assert.Equal(2, s.Alarm_Report.SMTP_Encryption);
-                Assert.Equal(SelectFlag.On, s.Alarm_Report.TimeSetting);
-                Assert.Equal(21, s.Alarm_Report.EndTime_Hour);
-                Assert.Equal("ops0@example.com", s.Alarm_Report_Mail[0].MailAdr);
-                Assert.Equal(SelectFlag.On, s.Alarm_Report_Mail[0].Report);
-                Assert.Equal(SelectFlag.On, s.Alarm_Report_Mail[0].SystemReport);
-                Assert.Equal("", s.Alarm_Report_Mail[1].MailAdr ?? "");
-            }
-            Assert.Equal("smtppass", VR_Cryptography.CCryptography.DecryptBytes(report.Alarm_Report.SMTPPassword));
-
-            // opened again, the screen shows the saved values
-            form = OpenMailSettings();
-            Assert.Equal("127.0.0.1", _app.Ui(() => App.Control<Control>(form, "text_SMTP_Name").Text));
-            Assert.Equal("smtpuser", _app.Ui(() => App.Control<Control>(form, "text_SMTP_User").Text));
-            Assert.Equal(2, _app.Ui(() => App.Control<ComboBox>(form, "cboEncryptionType").SelectedIndex));
-            _app.Ui(() => Button(form, "キャンセル").PerformClick());
-            Assert.True(_app.Ui(() => Menu("メール通報(&M)").Enabled));
-        }
-        finally
+        // 通知設定: edit two recipients (with the edit form's checks), delete one, tick the other
+        var notice = _app.OpenModal<Notification>(() => Button(form, "通知設定...").PerformClick());
+        var list = _app.Ui(() => App.Control<ListView>(notice, "list_NoticeMail"));
+        foreach (var row in new[] { 0, 1 })
         {
-            _app.Restore(saved);
+            _app.Ui(() => list.Items[row].Selected = true);
+            var edit = _app.OpenModal<NotificationMailEditForm>(() => Button(notice, "編集").PerformClick());
+            Set(edit, "tbox_MailAdr", "bad@");
+            Assert.Equal("通報先アドレスが無効です。", _app.ClickAnswering(Button(edit, "OK")));
+            Set(edit, "tbox_MailAdr", "ops" + row + "@example.com");
+            _app.Ui(() => App.Control<CheckBox>(edit, "check_System").Checked = true);
+            _app.Ui(() => Button(edit, "OK").PerformClick());
+            _app.Ui(() => list.Items[row].Selected = false);
         }
+        _app.Ui(() => list.Items[1].Selected = true);
+        _app.Ui(() => Button(notice, "削除").PerformClick());
+        Assert.Equal(new[] { "ops0@example.com", "" }, _app.Ui(() => new[] { list.Items[0].SubItems[1].Text, list.Items[1].SubItems[1].Text }));
+        _app.Ui(() =>
+        {
+            list.Items[0].Checked = true;
+            App.Control<CheckBox>(notice, "check_Use").Checked = true;
+            notice.dTP_NotificationEndTime.Value = DateTime.Today.AddHours(21).AddMinutes(30);
+        });
+        _app.Ui(() => Button(notice, "OK").PerformClick());
+
+        _app.Ui(() => Button(form, "OK").PerformClick());
+        App.WaitUntil(() => _app.Ui(() => !Application.OpenForms.OfType<SettingForm>().Any()), 30, "SettingForm closed");
+
+        var report = _app.Main._Settings.m_Setting;
+        foreach (var s in new[] { report, frmSessionMain.m_Setting, Saved().m_Setting })
+        {
+            Assert.Equal(SelectFlag.On, s.Alarm_Report.SendReport);
+            Assert.Equal("127.0.0.1", s.Alarm_Report.SMTP_Server);
+            Assert.Equal(2525, s.Alarm_Report.SMTP_Port);
+            Assert.Equal(2, s.Alarm_Report.SMTP_Encryption);
+            Assert.Equal(SelectFlag.On, s.Alarm_Report.TimeSetting);
+            Assert.Equal(21, s.Alarm_Report.EndTime_Hour);
+            Assert.Equal("ops0@example.com", s.Alarm_Report_Mail[0].MailAdr);
+            Assert.Equal(SelectFlag.On, s.Alarm_Report_Mail[0].Report);
+            Assert.Equal(SelectFlag.On, s.Alarm_Report_Mail[0].SystemReport);
+            Assert.Equal("", s.Alarm_Report_Mail[1].MailAdr ?? "");
+        }
+        Assert.Equal("smtppass", VR_Cryptography.CCryptography.DecryptBytes(report.Alarm_Report.SMTPPassword));
+
+        // opened again, the screen shows the saved values
+        form = OpenMailSettings();
+        Assert.Equal("127.0.0.1", _app.Ui(() => App.Control<Control>(form, "text_SMTP_Name").Text));
+        Assert.Equal("smtpuser", _app.Ui(() => App.Control<Control>(form, "text_SMTP_User").Text));
+        Assert.Equal(2, _app.Ui(() => App.Control<ComboBox>(form, "cboEncryptionType").SelectedIndex));
+        _app.Ui(() => Button(form, "キャンセル").PerformClick());
+        Assert.True(_app.Ui(() => Menu("メール通報(&M)").Enabled));
     }
 
     [Fact]
     public void ExportWritesTheSettingsImportLoadsAFileAndRestarts()
     {
-        byte[] saved = File.ReadAllBytes(App.SettingPath);
         string dir = Path.Combine(Path.GetTempPath(), "vral-export-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         try
@@ -263,7 +242,6 @@ public class SettingsTests
         finally
         {
             Directory.Delete(dir, true);
-            _app.Restore(saved);
         }
     }
 }
