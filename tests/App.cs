@@ -36,17 +36,20 @@ public sealed class App : IDisposable
         File.Delete(SoundLog);
 
         var ready = new ManualResetEvent(false);
+        Exception failed = null;
         var ui = new Thread(() =>
         {
             Program.DebugMode = true;
-            Main = new frmMain();
+            try { Main = new frmMain(); }
+            catch (Exception e) { failed = e; }
             ready.Set();
-            Application.Run();
+            if (failed == null) Application.Run();
         });
         ui.SetApartmentState(ApartmentState.STA);
         ui.IsBackground = true;
         ui.Start();
         ready.WaitOne();
+        if (failed != null) throw new InvalidOperationException("the program did not start (DISPLAY " + Environment.GetEnvironmentVariable("DISPLAY") + ")", failed);
     }
 
     public T Ui<T>(Func<T> f) { return (T)Main.Invoke(f); }

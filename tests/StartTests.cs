@@ -144,11 +144,19 @@ public class ProgramInDomain : MarshalByRefObject
     public void Start()
     {
         var ready = new ManualResetEvent(false);
-        _ui = new Thread(() => { _main = new frmMain(); _main.Handle.ToString(); ready.Set(); Application.Run(); });
+        Exception failed = null;
+        _ui = new Thread(() =>
+        {
+            try { _main = new frmMain(); _main.Handle.ToString(); }
+            catch (Exception e) { failed = e; }
+            ready.Set();
+            if (failed == null) Application.Run();
+        });
         _ui.SetApartmentState(ApartmentState.STA);
         _ui.IsBackground = true;
         _ui.Start();
         ready.WaitOne();
+        if (failed != null) throw new InvalidOperationException("the program did not start: " + failed);
     }
 
     // clicks 終了 and answers its question

@@ -3,7 +3,8 @@
 # (default 11110) with one passwd-file user, popuser / poppass. Does nothing if it already runs.
 port=${1:-11110}
 dir=/tmp/vr-pop3-$port
-[ -f "$dir/run/master.pid" ] && kill -0 "$(cat "$dir/run/master.pid")" 2>/dev/null && exit 0
+[ "$(cat /proc/"$(cat "$dir/run/master.pid" 2>/dev/null)"/comm 2>/dev/null)" = dovecot ] && exit 0
+rm -f "$dir/run/master.pid"
 mkdir -p "$dir/run" "$dir/mail"
 chown dovecot:dovecot "$dir/mail"
 echo 'popuser:{PLAIN}poppass' > "$dir/users"
