@@ -49,7 +49,11 @@ public sealed class App : IDisposable
         ui.IsBackground = true;
         ui.Start();
         ready.WaitOne();
-        if (failed != null) throw new InvalidOperationException("the program did not start (DISPLAY " + Environment.GetEnvironmentVariable("DISPLAY") + ")", failed);
+        if (failed != null)
+        {
+            Dispose();
+            throw new InvalidOperationException("the program did not start (DISPLAY " + Environment.GetEnvironmentVariable("DISPLAY") + ")", failed);
+        }
     }
 
     public T Ui<T>(Func<T> f) { return (T)Main.Invoke(f); }
