@@ -59,7 +59,7 @@ public class ServerModeTests : IDisposable
 
     string[] Rows()
     {
-        return _program.Ui(() => Enumerable.Range(0, (int)typeof(frmSessionMain).GetField("_SessionListViewCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(frmSessionMain.Instance))
+        return _program.Ui(() => Enumerable.Range(0, frmSessionMain.Instance._SessionListViewCount)
             .Select(i => frmSessionMain.Instance.stSession[i]).Select(s => $"{s.watchStatus}|{s.VRName}|{s.GroupName}|{s.alarmInfo}|{s.CountStatusQ}").ToArray());
     }
 
@@ -99,10 +99,10 @@ public class ServerModeTests : IDisposable
         App.WaitUntil(() => _program.Ui(() => frmSessionMain.Instance.Visible), 10, "popup");
         App.WaitUntil(() => File.Exists(App.SoundLog) && File.ReadAllText(App.SoundLog).Contains("loop=1"), 10, "sound");
 
-        // the clear row hides the alarm row from the next reads, so the unit's row shows the state of
-        // its session info again; the alarm stays listed in the unit's queue
+        // the clear row hides the alarm row from the next reads, so the alarm leaves the unit's queue
         Log(0x09112334, (int)LogType.Clear, 5, "ファン復旧");
-        WaitRows(r => r[1].EndsWith("|Connect_Stay|1"), "alarm cleared");
+        WaitRows(r => r[1].EndsWith("|Connect_Stay|0"), "alarm cleared");
+        App.WaitUntil(() => File.ReadAllText(App.SoundLog).Contains("stop"), 10, "sound stopped");
     }
 
     [Fact]

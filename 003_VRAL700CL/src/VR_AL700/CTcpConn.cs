@@ -560,7 +560,7 @@ namespace VR_AL700
 
 
                 //eventlog新規ログ追加がない場合は比較しない
-                if (frmSessionMain.Instance.stSession[_SessionID].CountStatusQ == 0)
+                if (prStatusQRelayed().TrueForAll(q => q.QueueCount == 0))
                 {
                     FlagSelectDbCheck = false;
                 }
@@ -716,16 +716,18 @@ namespace VR_AL700
                     }
                 }
 
+                // 監視サーバ経由の装置のアラームは各装置のステータスQにあるので、それぞれと比較する
+                foreach (CStatusQCesClient NowStatusQ in prStatusQRelayed())
                 if (FlagSelectDbCheck)
                 {
                     CEventLog.t_Event_Log[] pEventlog = new CEventLog.t_Event_Log[MAX_DB_LOGREAD];
-                    int QueuCount = _NowStatusQ.QueueCount;
+                    int QueuCount = NowStatusQ.QueueCount;
                     int QueuIndex = 0;
                     for (int i = 0; i < QueuCount; i++)
                     {
                         CEventLog.t_Event_Log tEventlog;
                         tEventlog = new CEventLog.t_Event_Log();
-                        if (_NowStatusQ.prReadQeventlog(QueuIndex, ref tEventlog) == false)
+                        if (NowStatusQ.prReadQeventlog(QueuIndex, ref tEventlog) == false)
                         {
                             _FlagSetNew.RecvCount = 2;
                             break;
@@ -1662,6 +1664,23 @@ namespace VR_AL700
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// このセッションのステータスQと、監視サーバ(CESCL)なら経由する装置(CesThrough)のステータスQ
+        /// </summary>
+        private System.Collections.Generic.List<CStatusQCesClient> prStatusQRelayed()
+        {
+            System.Collections.Generic.List<CStatusQCesClient> list = new System.Collections.Generic.List<CStatusQCesClient>();
+            list.Add(_NowStatusQ);
+            for (int session = 0; frmSessionMain.Instance.stSession[_SessionID].watchStatus == WatchStatus.CESCL && session < frmSessionMain.Instance._SessionListViewCount; session++)
+            {
+                if (frmSessionMain.Instance.stSession[session].watchStatus == WatchStatus.CesThrough && frmSessionMain.Instance.tStatusQ[session] != null)
+                {
+                    list.Add(frmSessionMain.Instance.tStatusQ[session]);
+                }
+            }
+            return list;
         }
 
         private bool prLogReadNpgsql(ref CheckEventLog[] tCheckEventLogTemp, ref string LogMsg)

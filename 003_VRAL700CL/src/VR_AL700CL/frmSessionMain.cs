@@ -696,7 +696,7 @@ namespace VR_AL700CL
         private ClientAlarmSoundStatus _clientAlarmSoundStatus;
         private bool _ViewSwitch;
         private int _SessionListCount;
-        private int _SessionListViewCount;
+        internal int _SessionListViewCount;
         private int _NewAlarmSession;
 
         private bool _IsPopupView;
