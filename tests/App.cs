@@ -119,6 +119,12 @@ public sealed class App : IDisposable
         return form;
     }
 
+    // Unloads a program's AppDomain; an unload that hangs is left behind instead of holding up the run
+    public static void Unload(AppDomain domain)
+    {
+        System.Threading.Tasks.Task.Run(() => AppDomain.Unload(domain)).Wait(30000);
+    }
+
     public static T Control<T>(Control form, string name) where T : Control
     {
         return (T)form.Controls.Find(name, true).Single();

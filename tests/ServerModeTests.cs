@@ -43,8 +43,9 @@ public class ServerModeTests : IDisposable
 
     public void Dispose()
     {
-        _program.Ui(() => { frmSessionMain.Instance.prAllSessionClose(); return true; });
-        AppDomain.Unload(_domain);
+        _program.Ui(() => { Application.Exit(); return true; });
+        _program.Ended(20000);
+        App.Unload(_domain);
         _server.Dispose();
         _db.Dispose();
         File.WriteAllBytes(App.SettingPath, _saved);

@@ -105,7 +105,7 @@ public class StartTests
             var second = Task.Run(() => domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VR_AL700CL.exe")));
             Assert.True(second.Wait(15000), "the second start kept running");
             first.ReleaseMutex();
-            AppDomain.Unload(domain);
+            App.Unload(domain);
         }
     }
 
@@ -124,7 +124,7 @@ public class StartTests
         }
         finally
         {
-            AppDomain.Unload(domain);
+            App.Unload(domain);
         }
     }
 
