@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using VR_AL700CL;
@@ -560,7 +561,8 @@ namespace VR_AL700
 
 
                 //eventlog新規ログ追加がない場合は比較しない
-                if (prStatusQRelayed().TrueForAll(q => q.QueueCount == 0))
+                List<CStatusQCesClient> StatusQRelayed = prStatusQRelayed();
+                if (StatusQRelayed.TrueForAll(q => q.QueueCount == 0))
                 {
                     FlagSelectDbCheck = false;
                 }
@@ -717,7 +719,7 @@ namespace VR_AL700
                 }
 
                 // 監視サーバ経由の装置のアラームは各装置のステータスQにあるので、それぞれと比較する
-                foreach (CStatusQCesClient NowStatusQ in prStatusQRelayed())
+                foreach (CStatusQCesClient NowStatusQ in StatusQRelayed)
                 if (FlagSelectDbCheck)
                 {
                     CEventLog.t_Event_Log[] pEventlog = new CEventLog.t_Event_Log[MAX_DB_LOGREAD];
@@ -1669,11 +1671,15 @@ namespace VR_AL700
         /// <summary>
         /// このセッションのステータスQと、監視サーバ(CESCL)なら経由する装置(CesThrough)のステータスQ
         /// </summary>
-        private System.Collections.Generic.List<CStatusQCesClient> prStatusQRelayed()
+        private List<CStatusQCesClient> prStatusQRelayed()
         {
-            System.Collections.Generic.List<CStatusQCesClient> list = new System.Collections.Generic.List<CStatusQCesClient>();
+            List<CStatusQCesClient> list = new List<CStatusQCesClient>();
             list.Add(_NowStatusQ);
-            for (int session = 0; frmSessionMain.Instance.stSession[_SessionID].watchStatus == WatchStatus.CESCL && session < frmSessionMain.Instance._SessionListViewCount; session++)
+            if (frmSessionMain.Instance.stSession[_SessionID].watchStatus != WatchStatus.CESCL)
+            {
+                return list;
+            }
+            for (int session = 0; session < frmSessionMain.Instance._SessionListViewCount; session++)
             {
                 if (frmSessionMain.Instance.stSession[session].watchStatus == WatchStatus.CesThrough && frmSessionMain.Instance.tStatusQ[session] != null)
                 {
