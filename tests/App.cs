@@ -35,12 +35,24 @@ public sealed class App : IDisposable
         CSettingFile.Save(CConsts.AppType.Alarm, setting);
         File.Delete(SoundLog);
 
+        try { StartProgram(true, out Main); }
+        catch (InvalidOperationException)
+        {
+            Dispose();
+            throw;
+        }
+    }
+
+    // Starts frmMain as Program.Main does, on a UI thread of its own; throws when it can't start
+    public static Thread StartProgram(bool debug, out frmMain main)
+    {
         var ready = new ManualResetEvent(false);
         Exception failed = null;
+        frmMain started = null;
         var ui = new Thread(() =>
         {
-            Program.DebugMode = true;
-            try { Main = new frmMain(); }
+            Program.DebugMode = debug;
+            try { started = new frmMain(); started.Handle.ToString(); }
             catch (Exception e) { failed = e; }
             ready.Set();
             if (failed == null) Application.Run();
@@ -49,11 +61,9 @@ public sealed class App : IDisposable
         ui.IsBackground = true;
         ui.Start();
         ready.WaitOne();
-        if (failed != null)
-        {
-            Dispose();
-            throw new InvalidOperationException("the program did not start (DISPLAY " + Environment.GetEnvironmentVariable("DISPLAY") + ")", failed);
-        }
+        main = started;
+        if (failed != null) throw new InvalidOperationException("the program did not start (DISPLAY " + Environment.GetEnvironmentVariable("DISPLAY") + ")", failed);
+        return ui;
     }
 
     public T Ui<T>(Func<T> f) { return (T)Main.Invoke(f); }

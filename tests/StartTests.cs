@@ -143,20 +143,7 @@ public class ProgramInDomain : MarshalByRefObject
 
     public void Start()
     {
-        var ready = new ManualResetEvent(false);
-        Exception failed = null;
-        _ui = new Thread(() =>
-        {
-            try { _main = new frmMain(); _main.Handle.ToString(); }
-            catch (Exception e) { failed = e; }
-            ready.Set();
-            if (failed == null) Application.Run();
-        });
-        _ui.SetApartmentState(ApartmentState.STA);
-        _ui.IsBackground = true;
-        _ui.Start();
-        ready.WaitOne();
-        if (failed != null) throw new InvalidOperationException("the program did not start: " + failed);
+        _ui = App.StartProgram(false, out _main);
     }
 
     // clicks 終了 and answers its question

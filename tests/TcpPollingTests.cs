@@ -37,7 +37,8 @@ public class TcpPollingTests
     {
         Connected(0);
         Connected(1);
-        Assert.Equal(AlarmInfo.Connect_Stay, S(0).alarmInfo);
+        // CTcpConn sets the connect state before its connect event sets the alarm state
+        App.WaitUntil(() => S(0).alarmInfo == AlarmInfo.Connect_Stay, 10, "alarm state of 0");
         Assert.Equal("VR-464    ", S(0).ProductHeader);
         Assert.Equal(2, _app.Ui(() => frmConnectTcp.Instance.SessionListCount));
 
