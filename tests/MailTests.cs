@@ -116,7 +116,7 @@ public class MailTests : IDisposable
 
     // one disconnect event of REC2 queued as frmSessionMain queues it, then frmMain's minute pass
     // with the report settings s
-    void SendQueue(CSetting.INFO_SETTING s)
+    void SendQueue(CSetting.INFO_SETTING s, string message = "通話録音装置と接続できません。")
     {
         var ev = new CEventLog.t_Event_Log();
         ev.LogDateTime = DateTime.Now;
@@ -124,7 +124,7 @@ public class MailTests : IDisposable
         ev.Type = 2;
         ev.Show = 1;
         ev.Source = "AL900CL";
-        ev.Message = "通話録音装置と接続できません。";
+        ev.Message = message;
         ev.Notes = "";
         new CMailNotice(s).prAddSendQMail(1, ev);
         Apply(s);
@@ -156,9 +156,27 @@ public class MailTests : IDisposable
         s.Alarm_Report.POPbeforeSMTP = SelectFlag.On;
         using (var smtp = new Peers.Smtp(12625, ""))
         {
+            // an alarm message "." stands on a line of its own in the body, which arrives whole
+            SendQueue(s, ".");
+            var mail = smtp.WaitMails(1, 30).Single();
+            Assert.Equal(new[] { "ops0@example.com" }, mail.To);
+            Assert.Contains("\r\n.\r\n", mail.Body);
+
+            // a wrong POP3 password fails the send in seconds
+            var added = MailLogAdded();
+            s.Alarm_Report.Password = CCryptography.EncryptString("wrong");
             SendQueue(s);
-            Assert.Equal(new[] { "ops0@example.com" }, smtp.WaitMails(1, 30).Single().To);
+            App.WaitUntil(() => added().Contains("POP before SMTP認証に失敗"), 30, "POP failure logged");
+            Assert.Single(smtp.Mails());
         }
+    }
+
+    // what the MAIL log gains from now on
+    static Func<string> MailLogAdded()
+    {
+        string log = Path.Combine(CLogFile.GetLogFolder(LogWriteTo.MAIL).Replace('\\', '/'), DateTime.Now.ToString("yyyyMMdd") + ".log");
+        long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+        return () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
     }
 
     [Fact]
@@ -167,9 +185,7 @@ public class MailTests : IDisposable
         var s = Report(12626);
         s.Alarm_Report.SMTPAuthentication = SelectFlag.On;
         s.Alarm_Report.SMTPPassword = CCryptography.EncryptString("wrong");
-        string log = Path.Combine(CLogFile.GetLogFolder(LogWriteTo.MAIL).Replace('\\', '/'), DateTime.Now.ToString("yyyyMMdd") + ".log");
-        long start = File.Exists(log) ? new FileInfo(log).Length : 0;
-        Func<string> added = () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
+        var added = MailLogAdded();
         using (var smtp = new Peers.Smtp(12626, "--auth PLAIN --user smtpuser --pass smtppass"))
         {
             SendQueue(s);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DatabaseLibrary_Npgsql;
 using Xunit;
@@ -19,6 +20,7 @@ public class OleDbTests : IDisposable
             "CREATE TABLE t_Memo ([ID] INTEGER, [Memo] TEXT)",
             "CREATE TABLE t_RecPhoneNum ([ID] INTEGER, [PhoneNum] TEXT)",
             "CREATE TABLE MSysQueries ([Name] TEXT, [SQL] TEXT)",
+            "INSERT INTO MSysQueries VALUES (\"qry_Category\", \"SELECT [ID] FROM t_Index WHERE [Category] = @01\")",
             "INSERT INTO MSysQueries VALUES (\"Insert_RecPhoneNum\", \"INSERT INTO t_RecPhoneNum ([ID], [PhoneNum]) SELECT [ID], \"\"0312345678\"\" FROM t_Index\")",
             "INSERT INTO t_Index VALUES (1, 0, 0, 0)",
             "INSERT INTO t_Index VALUES (2, 0, 0, 0)" })
@@ -85,6 +87,19 @@ public class OleDbTests : IDisposable
         Assert.Equal(0, db.ErrorCode);
         db.ExecuteSelect("SELECT [Memo] FROM t_Memo WHERE [ID] = 6", COleDb.TYPE_SCALAR, false, false);
         Assert.Equal("SIX", db.ReturnValue);
+        // an added row with no INSERT to write it: 999, nothing written
+        memo.Rows.Add(7L, "seven");
+        db.ExecuteUpdate(memo, new[] { "Memo" }, new[] { "ID" }, false);
+        Assert.Equal(999, db.ErrorCode);
+        Assert.Contains("InsertCommand", db.ErrorMessage);
+        db.ExecuteSelect("SELECT COUNT([ID]) FROM t_Memo WHERE [ID] = 7", COleDb.TYPE_SCALAR, false, false);
+        Assert.Equal(0, db.ReturnValue);
+
+        // a stored procedure is the file's saved query of that name, with the parameters
+        Param(db, DbType.Int32, 7);
+        db.ExecuteSelect("qry_Category", COleDb.TYPE_BINDING, true, false);
+        Assert.Equal(0, db.ErrorCode);
+        Assert.Equal(2L, Convert.ToInt64(Assert.Single(db.ReturnDataTable.Rows.Cast<DataRow>())["ID"]));
 
         // a statement the database refuses gives 999 with its message; an unknown kind 100
         db.ExecuteSelect("SELECT [Nothing] FROM t_Memo", COleDb.TYPE_SCALAR, false, false);
@@ -136,10 +151,17 @@ public class OleDbTests : IDisposable
         Assert.Equal(0, Scalar("SELECT COUNT([ID]) FROM t_Memo"));
         Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT [ID_Memo] FROM t_Index WHERE [ID] = 2")));
 
-        // an unknown index ID
+        // an unknown index ID; the same object's next run on a missing file reports its own error
         upd = Exec(99, 0, 0, "x");
         Assert.Equal(SearchProcessStatus.Error, upd.SearchStatus);
         Assert.Equal(999, upd.ErrorCode);
+        upd.CheckRecPhoneNum(_file + ".none");
+        App.WaitUntil(() => upd.SearchStatus != SearchProcessStatus.Search, 10, "check");
+        Assert.Equal(998, upd.ErrorCode);
+        upd = Exec(99, 0, 0, "x");
+        upd.Exec(_file + ".none", 1, 0, 0, "x");
+        App.WaitUntil(() => upd.SearchStatus != SearchProcessStatus.Search, 10, "update");
+        Assert.Equal(998, upd.ErrorCode);
     }
 
     [Fact]

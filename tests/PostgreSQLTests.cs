@@ -133,17 +133,27 @@ public class PostgreSQLTests
     }
 
     [Fact]
-    public void StoredProcedureCopiesOutputs()
+    public void StoredProcedureByPositionCopiesOutputs()
     {
         var db = OpenDb();
-        Exec(db, "CREATE FUNCTION pg_temp.addmul(p01 int, p02 int, OUT p03 int, OUT p04 int) AS $$ SELECT p01 + p02, p01 * p02 $$ LANGUAGE sql");
-        var info = Params(2, 3, 0, 0);
-        info.Direction[2] = info.Direction[3] = ParameterDirection.Output;
-        db.ParameterInfo = info;
-        db.ExecuteSelect("pg_temp.addmul", CPostgreSQL.TYPE_NO_QUERY, true, false);
+        Exec(db, "CREATE FUNCTION pg_temp.plus(a integer, b integer) RETURNS integer AS $$ SELECT a + b $$ LANGUAGE sql");
+        Exec(db, "CREATE FUNCTION pg_temp.addmul(x int, INOUT y int, OUT m int) AS $$ SELECT x + y, x * y $$ LANGUAGE sql");
+        db.ParameterInfo = Params(40, 2);
+        db.ExecuteSelect("pg_temp.plus", CPostgreSQL.TYPE_SCALAR, true, false);
         Assert.True(db.ErrorCode == 0, db.ErrorMessage);
-        Assert.Equal(5, db.ParameterInfo.Value[2]);
-        Assert.Equal(6, db.ParameterInfo.Value[3]);
+        Assert.Equal(42, db.ReturnValue);
+
+        foreach (int kind in new[] { CPostgreSQL.TYPE_NO_QUERY, CPostgreSQL.TYPE_BINDING })
+        {
+            var info = Params(2, 3, 0);
+            info.Direction[1] = ParameterDirection.InputOutput;
+            info.Direction[2] = ParameterDirection.Output;
+            db.ParameterInfo = info;
+            db.ExecuteSelect("pg_temp.addmul", kind, true, false);
+            Assert.True(db.ErrorCode == 0, db.ErrorMessage);
+            Assert.Equal(new object[] { 2, 5, 6 }, db.ParameterInfo.Value);
+        }
+        Assert.Equal(6, db.ReturnDataTable.Rows[0]["m"]);
         db.Close();
     }
 
@@ -219,6 +229,18 @@ public class PostgreSQLTests
         Assert.Equal("Ａｂ　１＇", zen);
         Assert.True(db.ConvWide("", ref zen));
         Assert.Equal("", zen);
+        Assert.True(db.ConvWide("ｱｲｳ ｶﾞｷﾞｳﾞ ﾊﾟ ｰ｡｢｣､･ ｯﾞ ①", ref zen));
+        Assert.Equal("アイウ　ガギヴ　パ　ー。「」、・　ッ゛　①", zen);
+
+        // the database reads "\\" in a literal as "\", as ConvWide and TEditEscape write it
+        Assert.True(db.ConvWide(@"C:\temp", ref zen));
+        Assert.Equal("Ｃ：＼ｔｅｍｐ", zen);
+        Exec(db, "CREATE TEMP TABLE t_esc (v text)");
+        db.ParameterInfo = Params(@"back\slash");
+        Exec(db, "INSERT INTO t_esc VALUES (:p01)");
+        db.ParameterClear();
+        db.ExecuteSelect("SELECT count(*) FROM t_esc WHERE v = '" + new TEditEscape().NpgsqlEqual(@"back\slash") + "'", CPostgreSQL.TYPE_SCALAR, false, false);
+        Assert.Equal(1L, db.ReturnValue);
         db.Close();
     }
 

@@ -6,7 +6,7 @@ using Xunit;
 public class SmtpSslTests
 {
     const string Subject = "アラーム通知 テスト";
-    const string Body = "通話録音装置との接続を確認できません。\r\nline 2";
+    const string Body = "通話録音装置との接続を確認できません。\r\n.\r\n..line 3";
 
     static bool Send(int port, int sendType, string to, string pass, out string errMsg, out int code)
     {
@@ -92,6 +92,8 @@ public class SmtpSslTests
     {
         Peers.StartPop3(11110);
         Assert.True(new CSmtpSsl("127.0.0.1", 25).PopBeforeSmtp("127.0.0.1", 11110, "popuser", "poppass"));
+        var sw = System.Diagnostics.Stopwatch.StartNew();
         Assert.False(new CSmtpSsl("127.0.0.1", 25).PopBeforeSmtp("127.0.0.1", 11110, "popuser", "wrong"));
+        Assert.True(sw.Elapsed.TotalSeconds < 30, "a -ERR reply was waited on");
     }
 }

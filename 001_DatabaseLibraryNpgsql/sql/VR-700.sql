@@ -1,11 +1,27 @@
+-- VR-700 データベース: 文字列リテラルの「\」はエスケープ(CPostgreSQL.ConvertParamString と TEditEscape は「\」を二重にして書く)
+ALTER DATABASE "VR-700" SET standard_conforming_strings = off;
+
 -- VR-700 漢字検索用スキーマ: 半角→全角変換ファンクション(CPostgreSQL.ConvWide)
 CREATE SCHEMA IF NOT EXISTS "VR-700-Index";
 
 CREATE OR REPLACE FUNCTION "VR-700-Index"."ConvWide"(src text) RETURNS text AS $$
-    SELECT translate(src,
-        ' !"#$%&''()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\]^_`abcdefghijklmnopqrstuvwxyz{|}~',
-        '　！＂＃＄％＆＇（）＊＋，－．／０１２３４５６７８９：；＜＝＞？＠ＡＢＣＤＥＦＧＨＩＪＫＬＭＮＯＰＱＲＳＴＵＶＷＸＹＺ［＼］＾＿｀ａｂｃｄｅｆｇｈｉｊｋｌｍｎｏｐｑｒｓｔｕｖｗｘｙｚ｛｜｝～');
-$$ LANGUAGE sql IMMUTABLE;
+DECLARE
+    -- 濁点(ﾞ)の付く半角カナと、その全角カナ
+    daku_src text := 'ｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾊﾋﾌﾍﾎｳﾜｦ';
+    daku_dst text := 'ガギグゲゴザジズゼゾダヂヅデドバビブベボヴヷヺ';
+BEGIN
+    FOR i IN 1..length(daku_src) LOOP
+        src := replace(src, substr(daku_src, i, 1) || 'ﾞ', substr(daku_dst, i, 1));
+    END LOOP;
+    FOR i IN 1..5 LOOP
+        src := replace(src, substr('ﾊﾋﾌﾍﾎ', i, 1) || 'ﾟ', substr('パピプペポ', i, 1));
+    END LOOP;
+    -- ASCII と半角カナ・句読点を全角に(「\」は E'' の中で二重に書く: standard_conforming_strings に依らない)
+    RETURN translate(src,
+        E' !"#$%&''()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ',
+        '　！＂＃＄％＆＇（）＊＋，－．／０１２３４５６７８９：；＜＝＞？＠ＡＢＣＤＥＦＧＨＩＪＫＬＭＮＯＰＱＲＳＴＵＶＷＸＹＺ［＼］＾＿｀ａｂｃｄｅｆｇｈｉｊｋｌｍｎｏｐｑｒｓｔｕｖｗｘｙｚ｛｜｝～。「」、・ヲァィゥェォャュョッーアイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワン゛゜');
+END
+$$ LANGUAGE plpgsql IMMUTABLE;
 
 -- VR-700 ログ用スキーマ: イベントログ(CEventLogNpgsql が読む。列は CEventLog.t_Event_Log のフィールド)
 CREATE SCHEMA IF NOT EXISTS "VR-700-Log";

@@ -260,7 +260,7 @@ namespace DatabaseLibrary_Npgsql
 			if(!CheckCommandInfo(CommandText, QueryType)) { return; }
 
 			SELDEL_COMMAND_INFO CommandInfo = new SELDEL_COMMAND_INFO();
-			// ストアドの引数リストはNpgsqlがパラメータ名(p01, ...)から組み立てる
+			// ストアドの引数リストはNpgsqlが名前なしのパラメータから位置で組み立てる(CreateNpgsqlCommand)
 			if(isProcedure) { CommandInfo.CommandText = CommandText; }
 			else if(QueryType == TYPE_BINDING_PLURAL){
 				CommandInfo.CommandText = EditMappingCommand();
@@ -305,7 +305,9 @@ namespace DatabaseLibrary_Npgsql
 				else if(Info.QueryType==TYPE_BINDING) {
 					NpgsqlDataAdapter da = new NpgsqlDataAdapter(_cmd);
 					_dt = new DataTable();
-					da.Fill(_dt);
+					// ストアドの出力パラメータの行はDataAdapterのSequentialAccessでは二度読めないため、Readerから読み込む
+					if(Info.isProcedure) { using(NpgsqlDataReader dr = _cmd.ExecuteReader()) { _dt.Load(dr); } }
+					else { da.Fill(_dt); }
 				}
 				else if(Info.QueryType==TYPE_BINDING_PLURAL) {
 					NpgsqlDataAdapter da = new NpgsqlDataAdapter(_cmd);
@@ -580,7 +582,7 @@ namespace DatabaseLibrary_Npgsql
 			if(_ParamInfo.Count>0) {
 				for(int iNum=0; iNum<_ParamInfo.Count; iNum++) {
 					NpgsqlParameter param = new NpgsqlParameter();
-					param.ParameterName  = FormatParamName(iNum);
+					param.ParameterName  = isProcedure ? string.Empty : FormatParamName(iNum);
 					param.DbType         = _ParamInfo.Type[iNum];
 					if(param.DbType == DbType.String) {
 						param.NpgsqlDbType   = NpgsqlDbType.Varchar;

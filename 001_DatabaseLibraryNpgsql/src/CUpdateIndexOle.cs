@@ -107,9 +107,10 @@ namespace DatabaseLibrary_Npgsql
         /// <param name="Memo">メモ</param>
         public void Exec(string FilePath, long ID, short ReproductionFlag, short Category, string Memo)
         {
-            // Status is reset to Search before the worker starts, so a caller polling SearchStatus
-            // never sees the Finish or Error left from an earlier run.
+            // Status is reset to Search and the error to none before the worker starts, so a caller
+            // never sees the Finish, Error or error code left from an earlier run.
             _SearchStatus = SearchProcessStatus.Search;
+            _ErrorCode = 0; _ErrorMessage = string.Empty;
             _FilePath = FilePath;
             INDEX_UPDATE_INFO NewVals = new INDEX_UPDATE_INFO();
             NewVals.Index_ID = ID; NewVals.PlayFlag = ReproductionFlag;
@@ -415,6 +416,7 @@ namespace DatabaseLibrary_Npgsql
         public void CheckRecPhoneNum(string FilePath)
         {
             _SearchStatus = SearchProcessStatus.Search;
+            _ErrorCode = 0; _ErrorMessage = string.Empty;
             _FilePath = FilePath;
 
             Thread threadExec = new Thread(CheckRecPhoneNumThread);

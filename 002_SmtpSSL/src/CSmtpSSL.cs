@@ -305,6 +305,11 @@ namespace SmtpSSL
 					// XXX - Error message
 					// XXX Error message
 					// -------------------
+					// POP3の応答(+OK / -ERR)は1行で終わる
+					if (buff.StartsWith("+OK") || buff.StartsWith("-ERR"))
+					{
+						break;
+					}
 					if (buff.Length > 3)
 					{
 						// A fourth character of space marks the last line of a reply, for example
@@ -994,7 +999,8 @@ namespace SmtpSSL
             mailBody.AppendFormat(SMTP_DATA_CONTENT_TYPE, ENCODING_NAME);
             mailBody.Append(SMTP_DATA_CONTENT_TRANSFER_ENCODING);
             // The leading CRLF produces the blank line that separates the headers from the body.
-            mailBody.AppendFormat("{0}{1}", CRLF, Convert7bit(mailMsg.Body));
+            // A body line that begins with "." gets a second one, so that it is not read as the end of data.
+            mailBody.Append(string.Format("{0}{1}", CRLF, Convert7bit(mailMsg.Body)).Replace("\n.", "\n.."));
             // Ends the body with CRLF "." CRLF, the SMTP end-of-data marker.
             mailBody.AppendFormat("{0}.{0}", CRLF);
 

@@ -2,8 +2,8 @@
 // (Mono's System.Data.OleDb is not implemented). Compiled into DatabaseLibrary_Npgsql in place of
 // the framework's types; the work is handed on to Mono.Data.Sqlite on the file that Data Source
 // names. Jet's ways that the callers rely on are kept: COUNT gives an Int32, "double-quoted" text
-// is a text literal, and "Execute <name>" runs a saved query, kept in the database file in the
-// table MSysQueries (Name, SQL). The database password is not checked.
+// is a text literal, and "Execute <name>" or a stored procedure <name> runs a saved query, kept in
+// the database file in the table MSysQueries (Name, SQL). The database password is not checked.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -129,10 +129,12 @@ namespace System.Data.OleDb
 
         public OleDbDataReader ExecuteReader() { return new OleDbDataReader(Run(c => c.ExecuteReader())); }
 
-        // the SQLite command for this text and these parameters (the values of row, if given)
+        // the SQLite command for this text and these parameters (the values of row, if given);
+        // a stored procedure "<name>(@01, ...)" is the saved query of that name
         internal SqliteCommand ToSqlite(DataRow row)
         {
-            SqliteCommand cmd = new SqliteCommand(JetToSqlite(SavedQuery(_text)), _conn.Sqlite);
+            string text = CommandType == CommandType.StoredProcedure ? "Execute " + Regex.Replace(_text, @"\(.*\)\s*$", "") : _text;
+            SqliteCommand cmd = new SqliteCommand(JetToSqlite(SavedQuery(text)), _conn.Sqlite);
             foreach (OleDbParameter p in Parameters.List)
             {
                 object value = row != null && p.SourceColumn != null ? row[p.SourceColumn] : p.Value;
@@ -253,7 +255,8 @@ namespace System.Data.OleDb
             }
         }
 
-        // writes the added rows through InsertCommand and the changed ones through UpdateCommand
+        // writes the added rows through InsertCommand and the changed ones through UpdateCommand;
+        // a row whose command is missing throws, as the framework's adapter does
         public int Update(DataTable table)
         {
             int count = 0;
@@ -261,11 +264,17 @@ namespace System.Data.OleDb
             {
                 foreach (DataRow row in table.Rows)
                 {
-                    OleDbCommand command = row.RowState == DataRowState.Added ? InsertCommand
-                        : row.RowState == DataRowState.Modified ? UpdateCommand : null;
-                    if (command == null)
+                    string kind = row.RowState == DataRowState.Added ? "Insert"
+                        : row.RowState == DataRowState.Modified ? "Update" : null;
+                    if (kind == null)
                     {
                         continue;
+                    }
+                    OleDbCommand command = kind == "Insert" ? InsertCommand : UpdateCommand;
+                    if (command == null)
+                    {
+                        throw new InvalidOperationException(string.Format("Update requires a valid {0}Command when passed DataRow collection with {1} rows.",
+                            kind, kind == "Insert" ? "new" : "modified"));
                     }
                     using (SqliteCommand cmd = command.ToSqlite(row))
                     {

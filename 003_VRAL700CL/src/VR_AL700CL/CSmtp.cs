@@ -163,7 +163,12 @@ namespace VR_AL700CL
                 {
                     Buff.Append(Tmp).Append(CRLF);
 
-                    if (Tmp.Length <= 3)
+                    // POP3の応答(+OK / -ERR)は1行で終わる
+                    if (Tmp.StartsWith("+OK") || Tmp.StartsWith("-ERR"))
+                    {
+                        break;
+                    }
+                    else if (Tmp.Length <= 3)
                     {
                         break;
                     }
@@ -439,7 +444,8 @@ namespace VR_AL700CL
             Body.Append(SMTP_DATA_CONTENT_TRANSFER_ENCODING);
 
             // 本文
-            Body.AppendFormat("{0}{1}", CRLF, Convert7bit(mailMsg.Body));
+            // 「.」で始まる行は「.」を重ねる(データの終わりと読まれないように)
+            Body.Append(String.Format("{0}{1}", CRLF, Convert7bit(mailMsg.Body)).Replace("\n.", "\n.."));
             Body.AppendFormat("{0}.{0}", CRLF);
 
             return Body.ToString();
