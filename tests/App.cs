@@ -79,6 +79,14 @@ public sealed class App : IDisposable
         }
     }
 
+    // what today's log file of this folder gains from now on
+    public static Func<string> LogAdded(VR_AL700.LogWriteTo to)
+    {
+        string log = Path.Combine(VR_AL700.CLogFile.GetLogFolder(to).Replace('\\', '/'), DateTime.Now.ToString("yyyyMMdd") + ".log");
+        long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+        return () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
+    }
+
     // The text of the last message box that Answer closed
     public string LastMessage;
 
@@ -129,10 +137,12 @@ public sealed class App : IDisposable
         return form;
     }
 
-    // Unloads a program's AppDomain; an unload that hangs is left behind instead of holding up the run
-    public static void Unload(AppDomain domain)
+    // Unloads the AppDomain of a program that still runs (an unload that hangs is left behind); that
+    // of a program that has ended stays loaded, as under Mono a domain made after an unload can abort
+    // the run (marshal.c: mono_gchandle_target_equal)
+    public static void Unload(AppDomain domain, bool ended)
     {
-        System.Threading.Tasks.Task.Run(() => AppDomain.Unload(domain)).Wait(30000);
+        if (!ended) System.Threading.Tasks.Task.Run(() => AppDomain.Unload(domain)).Wait(30000);
     }
 
     public static T Control<T>(Control form, string name) where T : Control

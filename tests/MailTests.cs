@@ -163,20 +163,12 @@ public class MailTests : IDisposable
             Assert.Contains("\r\n.\r\n", mail.Body);
 
             // a wrong POP3 password fails the send in seconds
-            var added = MailLogAdded();
+            var added = App.LogAdded(LogWriteTo.MAIL);
             s.Alarm_Report.Password = CCryptography.EncryptString("wrong");
             SendQueue(s);
             App.WaitUntil(() => added().Contains("POP before SMTP認証に失敗"), 30, "POP failure logged");
             Assert.Single(smtp.Mails());
         }
-    }
-
-    // what the MAIL log gains from now on
-    static Func<string> MailLogAdded()
-    {
-        string log = Path.Combine(CLogFile.GetLogFolder(LogWriteTo.MAIL).Replace('\\', '/'), DateTime.Now.ToString("yyyyMMdd") + ".log");
-        long start = File.Exists(log) ? new FileInfo(log).Length : 0;
-        return () => File.Exists(log) ? System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip((int)start).ToArray()) : "";
     }
 
     [Fact]
@@ -185,7 +177,7 @@ public class MailTests : IDisposable
         var s = Report(12626);
         s.Alarm_Report.SMTPAuthentication = SelectFlag.On;
         s.Alarm_Report.SMTPPassword = CCryptography.EncryptString("wrong");
-        var added = MailLogAdded();
+        var added = App.LogAdded(LogWriteTo.MAIL);
         using (var smtp = new Peers.Smtp(12626, "--auth PLAIN --user smtpuser --pass smtppass"))
         {
             SendQueue(s);

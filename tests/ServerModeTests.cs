@@ -44,8 +44,7 @@ public class ServerModeTests : IDisposable
     public void Dispose()
     {
         _program.Ui(() => { Application.Exit(); return true; });
-        _program.Ended(20000);
-        App.Unload(_domain);
+        App.Unload(_domain, _program.Ended(20000));
         _server.Dispose();
         _db.Dispose();
         File.WriteAllBytes(App.SettingPath, _saved);

@@ -32,8 +32,9 @@ public class StartTests
         {
             File.Delete(App.SettingPath);
             var first = StartExe();
-            App.WaitUntil(() => File.Exists(App.SettingPath) && new FileInfo(App.SettingPath).Length > 0, 30, "settings file");
-            var setting = (CSetting)CSerialize.LoadFromBinaryFile(App.SettingPath);
+            // the program writes the file, then shifts its bytes: it loads once both are done
+            CSetting setting = null;
+            App.WaitUntil(() => { try { setting = (CSetting)CSerialize.LoadFromBinaryFile(App.SettingPath); return true; } catch (Exception) { return false; } }, 30, "settings file");
             Assert.Equal(51100, setting.SettingValue.PortAlarm400);
             Assert.Empty(setting.VRList);
 
@@ -105,7 +106,6 @@ public class StartTests
             var second = Task.Run(() => domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VR_AL700CL.exe")));
             Assert.True(second.Wait(15000), "the second start kept running");
             first.ReleaseMutex();
-            App.Unload(domain);
         }
     }
 
@@ -113,18 +113,21 @@ public class StartTests
     public void ExitAsksAndYesEndsTheProgram()
     {
         var domain = AppDomain.CreateDomain("exit", null, AppDomain.CurrentDomain.SetupInformation);
+        ProgramInDomain program = null;
         try
         {
-            var program = (ProgramInDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramInDomain).Assembly.FullName, typeof(ProgramInDomain).FullName);
+            program = (ProgramInDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramInDomain).Assembly.FullName, typeof(ProgramInDomain).FullName);
             program.Start();
             program.Exit("No");
             Assert.False(program.Ended(2000));
+            var added = App.LogAdded(LogWriteTo.ALM);
             program.Exit("Yes");
             Assert.True(program.Ended(20000), "the program kept running");
+            Assert.Contains("アプリケーション終了", added());
         }
         finally
         {
-            App.Unload(domain);
+            App.Unload(domain, program != null && program.Ended(0));
         }
     }
 

@@ -27,7 +27,7 @@ namespace VR_AL700
         private const string MSG_ALRAM_NO_INFO_SLOT = "情報はありません。";
 
         private const int GRIDVIEW_HEIGHT_ROW_HEADER = 32;
-        private const int GRIDVIEW_HEIGHT_ROW = 16;
+        private const int GRIDVIEW_HEIGHT_ROW = 17;
 
         private const int GRID_COLUMN_SEQ = 0;
         private const int GRID_COLUMN_TYPE = 1;
@@ -63,11 +63,11 @@ namespace VR_AL700
         private const int SIZE_SLOT_BTN_SIZE_HEIGHT = 23;
 
         private const int SIZE_CHANNEL_LBL_BASE_LEFT = 28;
-        private const int SIZE_CHANNEL_LBL_BASE_TOP = 52;
+        private const int SIZE_CHANNEL_LBL_BASE_TOP = 51;
         private const int SIZE_CHANNEL_LBL_CELL_WIDTH = 48;
         private const int SIZE_CHANNEL_LBL_CELL_HEIGHT = 32;
         private const int SIZE_CHANNEL_LBL_SIZE_WIDTH = 48;
-        private const int SIZE_CHANNEL_LBL_SIZE_HEIGHT = 12;
+        private const int SIZE_CHANNEL_LBL_SIZE_HEIGHT = 13;
 
         private const int SIZE_CHANNEL_ICON_BASE_LEFT = 44;
         private const int SIZE_CHANNEL_ICON_BASE_TOP = 64;
@@ -197,7 +197,7 @@ namespace VR_AL700
                 {
                     lblChannel[i] = new Label();
                     // Eight channels per row, so 24 channels take three rows. Example: i = 9 puts
-                    // the label at (76, 84) and the icon at (92, 96).
+                    // the label at (76, 83) and the icon at (92, 96).
                     lblChannel[i].Location = new Point(SIZE_CHANNEL_LBL_BASE_LEFT + SIZE_CHANNEL_LBL_CELL_WIDTH * (i % 8), SIZE_CHANNEL_LBL_BASE_TOP + SIZE_CHANNEL_LBL_CELL_HEIGHT * (i / 8));
                     lblChannel[i].Size = new System.Drawing.Size(SIZE_CHANNEL_LBL_SIZE_WIDTH, SIZE_CHANNEL_LBL_SIZE_HEIGHT);
                     lblChannel[i].TextAlign = ContentAlignment.MiddleCenter;

@@ -646,6 +646,8 @@ namespace VR_AL700CL
 
                 #region ログ出力(アプリケーション終了)
                 Program.WriteDebugLog(CLASS_NAME, string.Format(LOGTEXT_APP_EXIT, closeReason));
+                // 終了後はログ出力タイマーが動かないため、バッファのログをここで書き出す
+                _CLogFile.prLogWriteMain();
                 #endregion
 
                 _isClosed = true;

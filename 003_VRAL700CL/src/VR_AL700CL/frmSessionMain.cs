@@ -549,7 +549,7 @@ namespace VR_AL700CL
         /// グリッドビュー サイズ
         /// </summary>
         private const int GRIDVIEW_HEIGHT_ROW_HEADER = 20;  //列ヘッダー用
-        private const int GRIDVIEW_HEIGHT_ROW = 16;         //行用
+        private const int GRIDVIEW_HEIGHT_ROW = 17;         //行用
 
         /// <summary>
         /// 監視状態用 テキスト
