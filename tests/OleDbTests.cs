@@ -75,17 +75,18 @@ public class OleDbTests : IDisposable
         db.ExecuteSelect("SELECT [ID], [Category] FROM t_Index WHERE [ID] = @01", COleDb.TYPE_BINDING, false, false);
         Assert.Equal((short)7, db.ReturnDataTable.Rows[0]["Category"]);
 
-        // ExecuteInsert and ExecuteUpdate write the added and the changed rows of a table
+        // ExecuteInsert and ExecuteUpdate write the added and the changed rows of a table, a long
+        // column's values past the 32-bit range too
         var memo = new DataTable("t_Memo");
         memo.Columns.Add("ID", typeof(long));
         memo.Columns.Add("Memo", typeof(string));
-        memo.Rows.Add(6L, "six");
+        memo.Rows.Add(5000000006L, "six");
         db.ExecuteInsert(memo, false);
-        Assert.Equal(0, db.ErrorCode);
+        Assert.True(db.ErrorCode == 0, db.ErrorMessage);
         memo.Rows[0]["Memo"] = "SIX";
         db.ExecuteUpdate(memo, new[] { "Memo" }, new[] { "ID" }, false);
         Assert.Equal(0, db.ErrorCode);
-        db.ExecuteSelect("SELECT [Memo] FROM t_Memo WHERE [ID] = 6", COleDb.TYPE_SCALAR, false, false);
+        db.ExecuteSelect("SELECT [Memo] FROM t_Memo WHERE [ID] = 5000000006", COleDb.TYPE_SCALAR, false, false);
         Assert.Equal("SIX", db.ReturnValue);
         // an added row with no INSERT to write it: 999, nothing written
         memo.Rows.Add(7L, "seven");

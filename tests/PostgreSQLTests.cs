@@ -177,11 +177,12 @@ public class PostgreSQLTests
     public void InsertUpdateDeleteWriteTableRows()
     {
         var db = OpenDb();
-        Exec(db, "CREATE TEMP TABLE t_iud (\"ID\" int, \"Name\" varchar(20))");
+        Exec(db, "CREATE TEMP TABLE t_iud (\"ID\" int, \"Name\" varchar(20), \"Rate\" double precision)");
         var dt = new DataTable("t_iud");
         dt.Columns.Add("ID", typeof(int));
         dt.Columns.Add("Name", typeof(string)).MaxLength = 20;
-        dt.Rows.Add(1, "a"); dt.Rows.Add(2, "b"); dt.Rows.Add(3, "c");
+        dt.Columns.Add("Rate", typeof(double));
+        dt.Rows.Add(1, "a", 0.5); dt.Rows.Add(2, "b", 0.5); dt.Rows.Add(3, "c", 2.5);
         db.ExecuteInsert(dt, false);
         Assert.True(db.ErrorCode == 0, db.ErrorMessage);
         dt.AcceptChanges();
@@ -197,14 +198,14 @@ public class PostgreSQLTests
         dt.AcceptChanges();
 
         dt.Rows[1]["Name"] = "C";
-        dt.Rows.Add(4, "d");
+        dt.Rows.Add(4, "d", 1.25);
         dt.Rows[0].Delete();
         db.ExecuteInsertAndUpdate(dt, new[] { "Name" }, new[] { "ID" }, true);
         Wait(db);
         Assert.True(db.ErrorCode == 0, db.ErrorMessage);
 
-        db.ExecuteSelect("SELECT string_agg(\"ID\" || \"Name\", ',' ORDER BY \"ID\") FROM t_iud", CPostgreSQL.TYPE_SCALAR, false, false);
-        Assert.Equal("3C,4d", db.ReturnValue);
+        db.ExecuteSelect("SELECT string_agg(\"ID\" || \"Name\" || \"Rate\", ',' ORDER BY \"ID\") FROM t_iud", CPostgreSQL.TYPE_SCALAR, false, false);
+        Assert.Equal("3C2.5,4d1.25", db.ReturnValue);
         db.Close();
     }
 

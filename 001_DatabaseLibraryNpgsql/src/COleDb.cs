@@ -788,8 +788,7 @@ namespace DatabaseLibrary_Npgsql
         /// <returns>変換後のデータ型</returns>
         private OleDbType DbTypeConvert(Type DataType)
         {
-            // Any type other than string, DateTime or byte[] maps to Integer, including floating
-            // and decimal columns.
+            // Integer for any other type, such as int and short columns.
             OleDbType dt = OleDbType.Integer;
 
             if (DataType == Type.GetType("System.String"))
@@ -804,6 +803,11 @@ namespace DatabaseLibrary_Npgsql
             {
                 dt = OleDbType.Binary;
             }
+            else if (DataType == Type.GetType("System.Int64")) { dt = OleDbType.BigInt; }
+            else if (DataType == Type.GetType("System.Decimal")) { dt = OleDbType.Decimal; }
+            else if (DataType == Type.GetType("System.Double")) { dt = OleDbType.Double; }
+            else if (DataType == Type.GetType("System.Single")) { dt = OleDbType.Single; }
+            else if (DataType == Type.GetType("System.Boolean")) { dt = OleDbType.Boolean; }
 
             return dt;
         }

@@ -38,7 +38,7 @@ namespace DatabaseLibrary_Npgsql
 		public const long STATUS_BUSY				= 0x0002;	// 0x0002
 
 		// SQLコマンド文
-		private const string FUNC_CMD_EXEC          = "SELECT \"{0}\".\"{1}\"('{2}')";	// ストアドファンクション実行
+		private const string FUNC_CMD_EXEC          = "SELECT \"{0}\".\"{1}\"(E'{2}')";	// ストアドファンクション実行
 		private const string TRAN_CMD_START_TRAN	= "START TRANSACTION";				// トランザクション開始
 		private const string TRAN_CMD_COMMIT		= "COMMIT";							// トランザクションコミット
 		private const string TRAN_CMD_ROLLBACK		= "ROLLBACK";						// トランザクションロールバック
@@ -181,6 +181,8 @@ namespace DatabaseLibrary_Npgsql
 		public void Open(CONNECT_INFO ConnectInfo) {
 			_NowExecute = true;
 			_conn = new NpgsqlConnection( string.Format(CONNECTION_STRING, ConnectInfo.IPAddress, ConnectInfo.Port, ConnectInfo.UserID, ConnectInfo.Password, ConnectInfo.Database, false) );
+			// 呼び出し元がOpenの直後に設定するパラメータ、マッピングを消さないよう、スレッド開始前に初期化する
+			InitProperty();
 			Thread th = new Thread(new ThreadStart(ThreadOpen));
 			th.IsBackground = true;
 			th.Start();
@@ -188,7 +190,6 @@ namespace DatabaseLibrary_Npgsql
 
 		private void ThreadOpen() {
 			try {
-				InitProperty();
 				_conn.Open();
 				_ErrorCode = 0;
 				_ErrorMessage = "";
@@ -648,6 +649,11 @@ namespace DatabaseLibrary_Npgsql
 			else if(DataType == Type.GetType("System.Byte[]")) {
 				retType = NpgsqlDbType.Bytea;
 			}
+			else if(DataType == Type.GetType("System.Int64")) { retType = NpgsqlDbType.Bigint; }
+			else if(DataType == Type.GetType("System.Decimal")) { retType = NpgsqlDbType.Numeric; }
+			else if(DataType == Type.GetType("System.Double")) { retType = NpgsqlDbType.Double; }
+			else if(DataType == Type.GetType("System.Single")) { retType = NpgsqlDbType.Real; }
+			else if(DataType == Type.GetType("System.Boolean")) { retType = NpgsqlDbType.Boolean; }
 
 			return retType;
 		}

@@ -3,7 +3,8 @@
 // the framework's types; the work is handed on to Mono.Data.Sqlite on the file that Data Source
 // names. Jet's ways that the callers rely on are kept: COUNT gives an Int32, "double-quoted" text
 // is a text literal, and "Execute <name>" or a stored procedure <name> runs a saved query, kept in
-// the database file in the table MSysQueries (Name, SQL). The database password is not checked.
+// the database file in the table MSysQueries (Name, SQL); a parameter's value is bound as its
+// OleDbType (an Integer parameter takes 2.5 as 2). The database password is not checked.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -12,7 +13,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public enum OleDbType { Integer, VarChar, DBTimeStamp, Binary }
+    public enum OleDbType { Integer, VarChar, DBTimeStamp, Binary, BigInt, Decimal, Double, Single, Boolean }
 
     public sealed class OleDbException : Exception
     {
@@ -82,11 +83,19 @@ namespace System.Data.OleDb
 
         public string ParameterName { get; set; }
         public DbType DbType { get; set; }
-        public OleDbType OleDbType { get; set; }
+        public OleDbType OleDbType { get { return _type.GetValueOrDefault(); } set { _type = value; } }
+        private OleDbType? _type;
         public int Size { get; set; }
         public ParameterDirection Direction { get; set; }
         public object Value { get; set; }
         public string SourceColumn { get; set; }
+
+        // the value as the provider binds it: converted to the parameter's OleDbType, where one is set
+        internal object Bind(object value)
+        {
+            Type[] types = { typeof(int), typeof(string), typeof(DateTime), typeof(byte[]), typeof(long), typeof(decimal), typeof(double), typeof(float), typeof(bool) };
+            return _type == null || value is DBNull || !(value is IConvertible) ? value : Convert.ChangeType(value, types[(int)_type.Value]);
+        }
     }
 
     public sealed class OleDbParameterCollection
@@ -138,7 +147,7 @@ namespace System.Data.OleDb
             foreach (OleDbParameter p in Parameters.List)
             {
                 object value = row != null && p.SourceColumn != null ? row[p.SourceColumn] : p.Value;
-                cmd.Parameters.Add(new SqliteParameter(p.ParameterName, value ?? DBNull.Value));
+                cmd.Parameters.Add(new SqliteParameter(p.ParameterName, p.Bind(value ?? DBNull.Value)));
             }
             return cmd;
         }
