@@ -114,21 +114,38 @@ public class MailTests : IDisposable
         }
     }
 
-    // one disconnect event of REC2 queued as frmSessionMain queues it, then frmMain's minute pass
-    // with the report settings s
-    void SendQueue(CSetting.INFO_SETTING s, string message = "通話録音装置と接続できません。")
+    // disconnect events of REC2 (one by default) queued as frmSessionMain queues them, then
+    // frmMain's minute pass with the report settings s
+    void SendQueue(CSetting.INFO_SETTING s, params string[] messages)
     {
-        var ev = new CEventLog.t_Event_Log();
-        ev.LogDateTime = DateTime.Now;
-        ev.Code = 0x05100000;
-        ev.Type = 2;
-        ev.Show = 1;
-        ev.Source = "AL900CL";
-        ev.Message = message;
-        ev.Notes = "";
-        new CMailNotice(s).prAddSendQMail(1, ev);
+        foreach (string message in messages.Length == 0 ? new[] { "通話録音装置と接続できません。" } : messages)
+        {
+            var ev = new CEventLog.t_Event_Log();
+            ev.LogDateTime = DateTime.Now;
+            ev.Code = 0x05100000;
+            ev.Type = 2;
+            ev.Show = 1;
+            ev.Source = "AL900CL";
+            ev.Message = message;
+            ev.Notes = "";
+            new CMailNotice(s).prAddSendQMail(1, ev);
+        }
         Apply(s);
         MinutePass();
+    }
+
+    [Fact]
+    public void AFullQueueMailsItsNewestHundredEvents()
+    {
+        using (var smtp = new Peers.Smtp(12627, ""))
+        {
+            // 101 events before the send: the oldest gives way, the other 100 go in one mail
+            SendQueue(Report(12627), Enumerable.Range(1, 101).Select(i => "event-" + i.ToString("D3")).ToArray());
+            string body = smtp.WaitMails(1, 30).Single().Body;
+            Assert.DoesNotContain("event-001", body);
+            Assert.Contains("event-002", body);
+            Assert.Contains("event-101", body);
+        }
     }
 
     [Theory]

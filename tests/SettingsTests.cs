@@ -132,6 +132,9 @@ public class SettingsTests : IDisposable
     [Fact]
     public void MailSettingsAreSavedAndComeBack()
     {
+        // an address box (CTextBox of the IP kind) caps a number too long for an int at 255
+        Assert.Equal("255", _app.Ui(() => { var ip = new VR_AL700.CTextBox(); ip.TextBox_Type_State = 4; ip.Text = "12345678901"; return ip.Text; }));
+
         var form = OpenMailSettings();
         Assert.Equal(new object[] { "LOGIN", "PLAIN", "CRAM-MD5" }, _app.Ui(() => App.Control<ComboBox>(form, "n_H_SMTP_Authentication_Type").Items.Cast<object>().ToArray()));
         _app.Ui(() =>
@@ -224,6 +227,7 @@ public class SettingsTests : IDisposable
             _app.Ui(() => Menu("インポート(&I)").PerformClick());
             Assert.Equal("ONLY", ((CConsts.VRInfo)_app.Main._Settings.VRList[0]).Name);
             Assert.Single(frmSessionMain.SessionInfoList);
+            Assert.Equal("ONLY", ((CConsts.VRInfo)Saved().VRList[0]).Name);
 
             // a file that isn't a settings file shows the load failure and keeps the settings
             string junk = Path.Combine(dir, "junk.ini");

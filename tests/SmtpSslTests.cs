@@ -29,6 +29,7 @@ public class SmtpSslTests
     [InlineData(12601, "CRAM-MD5,PLAIN,LOGIN")]
     [InlineData(12602, "PLAIN,LOGIN")]
     [InlineData(12603, "LOGIN")]
+    [InlineData(12609, "PLAIN --split")]
     public void ImplicitTlsWithEachAuthMechanism(int port, string mechanisms)
     {
         using (var smtp = new Peers.Smtp(port, "--secure --auth " + mechanisms))

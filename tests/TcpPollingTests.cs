@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using VR_AL700;
 using VR_AL700CL;
@@ -89,6 +91,67 @@ public class TcpPollingTests
         _app.Rec2.Send("remove 2001 0x00100000");
         App.WaitUntil(() => Q(0).QueueCount == 0 && Q(1).QueueCount == 0, 20, "alarms cleared");
         App.WaitUntil(() => S(0).alarmInfo == AlarmInfo.Connect_Stay, 10, "state cleared");
+    }
+
+    [Fact]
+    public void VrL1RecoveryClearsItsAlarm()
+    {
+        // a VR-L1 unit sends an alarm and, later, its recovery (level 0) with the same code: only
+        // its other alarm is queued
+        _app.Rec1.Stop();
+        try
+        {
+            using (new Recorder("127.0.0.1", "--product VR-L100 --alarm 6201,1,0x00123400,2,down --alarm 6201,2,0x00123400,0,up --alarm 6201,3,0x00567800,2,other"))
+            {
+                App.WaitUntil(() => Enumerable.Range(0, Q(0).QueueCount).Any(i => Entry(0, i).Code == 0x09567800), 40, "VR-L1 alarm");
+                Assert.Equal(1, Q(0).QueueCount);
+            }
+        }
+        finally
+        {
+            _app.Rec1.Start();
+        }
+        App.WaitUntil(() => Q(0).QueueCount == 0, 40, "alarm cleared");
+    }
+
+    [Fact]
+    public void StatusQueueUnderConcurrentAddsAndReadClear()
+    {
+        Func<int, short, CEventLog.t_Event_Log> log = (code, type) =>
+        {
+            var ev = new CEventLog.t_Event_Log();
+            ev.SetFixedValue();
+            ev.Code = code;
+            ev.Type = type;
+            return ev;
+        };
+        // two threads queue 250 alarms each at the same time: all 500 stay, in code order (ten
+        // rounds, as two threads do not always overlap)
+        CStatusQCesClient q;
+        for (int round = 0; round < 10; round++)
+        {
+            q = new CStatusQCesClient();
+            var start = new Barrier(2);
+            var threads = new[] { 0, 1 }.Select(t => new Thread(() =>
+            {
+                start.SignalAndWait();
+                for (int i = 0; i < 250; i++) q.AddQueue(log(0x09000000 + 2 * i + t, (short)LogType.Error));
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Equal(500, q.QueueCount);
+            var ev = new CEventLog.t_Event_Log();
+            Assert.Equal(Enumerable.Range(0x09000000, 500), Enumerable.Range(0, 500).Select(i => q.prReadQeventlog(i, ref ev) ? ev.Code : 0));
+        }
+
+        // a 0x05 alarm that was marked read and then cleared is no longer counted
+        q = new CStatusQCesClient();
+        q.AddQueue(log(0x05100000, (short)LogType.Error));
+        Assert.Equal(1, q.Count0x05Alarm);
+        q.SetLogReadClear();
+        q.AddQueue(log(0x05100000, (short)LogType.Clear));
+        Assert.Equal(0, q.QueueCount);
+        Assert.Equal(0, q.Count0x05Alarm);
     }
 
     [Fact]

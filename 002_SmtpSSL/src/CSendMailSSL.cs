@@ -119,6 +119,8 @@ namespace SmtpSSL
                     return false;
                 }
 
+                resultCode = 0;
+
                 // 送信メール内容チェック
                 MailMessage mailMsg = new MailMessage(send_from, send_to, subject, body);
 

@@ -177,6 +177,7 @@ namespace SmtpSSL
 				// The plain path wraps the NetworkStream in an ISO-2022-JP reader and writer.
 				// Receive and Send depend on these being set.
 				_Socket = new TcpClient();
+				_Socket.ReceiveTimeout = SMTP_SOCKET_TIME_OUT * 1000;
 				_Socket.Connect(hostName, port);
 				_Stream = _Socket.GetStream();
 
@@ -200,6 +201,7 @@ namespace SmtpSSL
 			try
 			{
 				_Socket = new TcpClient();
+				_Socket.ReceiveTimeout = SMTP_SOCKET_TIME_OUT * 1000;
 				_Socket.Connect(hostName, port);
                 // In implicit-TLS mode only _StreamSSL is set. _Stream, _Reader and _Writer stay
                 // null, so only the Ssl send and receive methods can be used.
@@ -354,7 +356,8 @@ namespace SmtpSSL
 				while (Count == 0)
 				{
 					// A single Read may return only part of a reply. A read that fills all 1024
-					// bytes is taken as a sign that more data is pending.
+					// bytes, or a reply whose last line is not yet its final one ("250 OK", not
+					// "250-..."), is taken as a sign that more data is pending.
 					Count = _StreamSSL.Read(Buff, 0, Buff.Length);
 
 					if (Count > 0)
@@ -362,7 +365,7 @@ namespace SmtpSSL
 						resultMsg = Encoding.GetEncoding(ENCODING_NAME).GetString(Buff, 0, Count);
 					}
 
-					while (Count == (1024))
+					while (Count == (1024) || (Count > 0 && !System.Text.RegularExpressions.Regex.IsMatch(resultMsg, @"(^|\n)\d{3}( [^\n]*)?\r\n$")))
 					{
 						Array.Clear(Buff, 0, 1024);
 						Count = _StreamSSL.Read(Buff, 0, 1024);
@@ -624,6 +627,7 @@ namespace SmtpSSL
 				if (_StartTlsSupported == false)
 				{
 					CSendMailSsl.ResultCode = RESULT_CODE_STARTTLS_NOT_SUPPORTED;
+					Close();
 					throw new Exception("設定されているSMTPサーバーがSTARTTLSに対応していません。");
 				}
 
@@ -685,14 +689,14 @@ namespace SmtpSSL
 				}
 			}
 
-			if ( ret == false )
+			// Without an SslStream (plain mode, or STARTTLS before the handshake) only the plain
+			// stream and the socket are closed, and the failure's own code is kept.
+			if ( ret == false && _StreamSSL != null )
 			{
-				// In plain mode _StreamSSL is null. CloseSsl then fails in its catch and records
-				// RESULT_CLOSE_ERR.
 				CloseSsl();
 			}
 
-			if (ret == false && sendType == (int)CSendMailSsl.SendType.StartTls)
+			if (ret == false && (sendType == (int)CSendMailSsl.SendType.StartTls || _StreamSSL == null))
 			{
 				Close();
 			}

@@ -19,10 +19,13 @@ const opt = (name, def) => { const i = args.indexOf(name); return i < 0 ? def : 
 const product = (opt('--product', server ? 'VR-900CES' : 'VR-464') + ' '.repeat(10)).slice(0, 10);
 const alarms = [];
 let dbSequence = 1;
+let lastTime = 0;
 
+// each alarm's time is later than the one added before it, by a millisecond at least
 function addAlarm(cmd, mode, subcode, level, message) {
+  lastTime = Math.max(Date.now(), lastTime + 1);
   alarms.push({ cmd: String(cmd), mode: Number(mode), subcode: Number(subcode), level: Number(level),
-    message: message || '', time: new Date() });
+    message: message || '', time: new Date(lastTime) });
 }
 for (let i = 0; i < args.length; i++) {
   if (args[i] === '--alarm') { const a = args[++i].split(','); addAlarm(a[0], a[1], a[2], a[3], a.slice(4).join(',')); }
@@ -53,7 +56,8 @@ const socketServer = net.createServer((sock) => {
   sock.on('error', () => {});
   sock.once('data', (req) => {
     if (req.toString('latin1').slice(20, 24) !== '6200') { sock.destroy(); return; }
-    const result = server ? '1000' : (alarms.length ? '1000' : '0000');
+    // a VR-L1 unit answers 0000 with its alarms too
+    const result = server ? '1000' : (alarms.length && !product.startsWith('VR-L1') ? '1000' : '0000');
     let body = result + 'DVR0001' + product;
     if (/^(VR-7|VR-8|VR-9|VR-MP1|VR-FTF)/.test(product)) body += String(dbSequence % 100).padStart(2, '0');
     const out = [frame('6200', Buffer.from(body, 'latin1'))];

@@ -2,7 +2,9 @@
 // with a self-signed certificate for "localhost". Each message it accepts is written to
 // OUT_DIR as <n>.json: { from, to, user, data }.
 // usage: node server.js PORT OUT_DIR [--secure] [--starttls] [--auth PLAIN,LOGIN,CRAM-MD5]
-//        [--user NAME --pass PASSWORD]
+//        [--user NAME --pass PASSWORD] [--split]
+// --split: each line of a reply of several lines (EHLO's) goes out in a write of its own, 20 ms
+// apart, so that over TLS the reply arrives in several records.
 const fs = require('fs');
 const path = require('path');
 const { SMTPServer } = require('smtp-server');
@@ -16,6 +18,18 @@ const methods = opt('--auth') ? opt('--auth').split(',') : [];
 const user = opt('--user') || 'user';
 const pass = opt('--pass') || 'pass';
 let count = 0;
+
+if (has('--split')) {
+  const { SMTPConnection } = require('smtp-server/lib/smtp-connection');
+  const send = SMTPConnection.prototype.send;
+  SMTPConnection.prototype.send = function (code, data, context) {
+    const socket = this._socket;
+    if (!Array.isArray(data) || !socket) return send.call(this, code, data, context);
+    const write = socket.write;
+    socket.write = (payload) => payload.split(/(?<=\r\n)/).forEach((line, i) => setTimeout(() => write.call(socket, line), 20 * i));
+    try { return send.call(this, code, data, context); } finally { socket.write = write; }
+  };
+}
 
 fs.mkdirSync(outDir, { recursive: true });
 const server = new SMTPServer({

@@ -12,6 +12,9 @@ namespace VR_AL700
         private tStatusQueue[] _StatusQueue = new tStatusQueue[MAX_QUEUE];
         private tAlarmKindCnt[] _StatusCount = new tAlarmKindCnt[MAX_SUB];
 
+        // 読み書きの排他(フラグの確認と変更は不可分でないため、キューを読み書きする公開メソッドはこのロックの中で行う)
+        private readonly object _Lock = new object();
+
         private bool _ReadEnable = true;
         private bool _WriteEnable = true;
 
@@ -32,157 +35,169 @@ namespace VR_AL700
 
         public bool AllClear()
         {
-            bool bRet = true;
-            // Clearing _ReadEnable makes readers wait in prReadEnable until the reset is done;
-            // writers are held off by prWriteEnable.
-            _ReadEnable = false;
-
-            try
+            lock (_Lock)
             {
-                // When the wait times out the queue is still reset, but false is returned.
-                bRet = prWriteEnable();
-                _StatusCount = null;
-                _StatusCount = new tAlarmKindCnt[MAX_SUB];
+                bool bRet = true;
+                // Clearing _ReadEnable makes readers wait in prReadEnable until the reset is done;
+                // writers are held off by prWriteEnable.
+                _ReadEnable = false;
 
-                _StatusQueue = null;
-                _StatusQueue = new tStatusQueue[MAX_QUEUE];
+                try
+                {
+                    // When the wait times out the queue is still reset, but false is returned.
+                    bRet = prWriteEnable();
+                    _StatusCount = null;
+                    _StatusCount = new tAlarmKindCnt[MAX_SUB];
 
+                    _StatusQueue = null;
+                    _StatusQueue = new tStatusQueue[MAX_QUEUE];
+
+                }
+                catch (Exception e)
+                {
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AllClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
+                }
+
+                _ReadEnable = true;
+                return bRet;
             }
-            catch (Exception e)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AllClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
-            }
-
-            _ReadEnable = true;
-            return bRet;
         }
 
         //キューにログ情報を追加
         //戻り値：ブザービープ音発音の有無
         public bool AddQueue(CEventLog.t_Event_Log eventLog)
         {
-            bool isNew = false;
-
-            _ReadEnable = false;
-
-            try
+            lock (_Lock)
             {
-                // On timeout the event is dropped and nothing is changed.
-                if (prWriteEnable() == false)
+                bool isNew = false;
+
+                _ReadEnable = false;
+
+                try
                 {
-                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "AddQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
-                }
-                else
-                {
-                    switch ((LogType)eventLog.Type)
+                    // On timeout the event is dropped and nothing is changed.
+                    if (prWriteEnable() == false)
                     {
-                        case LogType.Information:
-                        case LogType.Unknown:
-                            break;
-                        case LogType.Exclamation:
-                        case LogType.Error:
-                            isNew = InsertQueue(eventLog);
-                            break;
-                        case LogType.Clear:
-                            int length = 1;
-                            // A clear code whose low byte is zero clears the whole block of 256
-                            // codes sharing its upper bytes: 0x01020300 removes codes 0x01020300
-                            // through 0x010203FE, since length 0xFF bounds the range exclusively.
-                            if ((eventLog.Code & 0xFF) == 0)
-                            {
-                                length = 0xFF;
-                            }
-                            // For the 0x05 family a wider zero tail widens the range: 0x05120000
-                            // with length 0xFFFF covers 0x05120000 through 0x0512FFFE.
-                            if ((eventLog.Code & 0xFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
-                            {
-                                length = 0xFFFF;
-                            }
-                            if ((eventLog.Code & 0xFFFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
-                            {
-                                length = 0xFFFFFF;
-                            }
-                            // This exact code is checked last so it overrides the widths above;
-                            // the start becomes 0 and the length int.MaxValue, so DeleteQueue
-                            // matches every code from 0 up to int.MaxValue - 1.
-                            if (eventLog.Code == 0x05FF0000)
-                            {
-                                length = Convert.ToInt32("0x7FFFFFFF", 16);
-                                eventLog.Code = 0;
-                            }
-                            // A clear event reports true (beep) only when at least one queued
-                            // alarm actually matched.
-                            int count = DeleteQueue(eventLog, length);
-                            if (count > 0)
-                            {
-                                isNew = true;
-                            }
-                            break;
-                        default:
-                            break;
+                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "AddQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
                     }
+                    else
+                    {
+                        switch ((LogType)eventLog.Type)
+                        {
+                            case LogType.Information:
+                            case LogType.Unknown:
+                                break;
+                            case LogType.Exclamation:
+                            case LogType.Error:
+                                isNew = InsertQueue(eventLog);
+                                break;
+                            case LogType.Clear:
+                                int length = 1;
+                                // A clear code whose low byte is zero clears the whole block of 256
+                                // codes sharing its upper bytes: 0x01020300 removes codes 0x01020300
+                                // through 0x010203FE, since length 0xFF bounds the range exclusively.
+                                if ((eventLog.Code & 0xFF) == 0)
+                                {
+                                    length = 0xFF;
+                                }
+                                // For the 0x05 family a wider zero tail widens the range: 0x05120000
+                                // with length 0xFFFF covers 0x05120000 through 0x0512FFFE.
+                                if ((eventLog.Code & 0xFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
+                                {
+                                    length = 0xFFFF;
+                                }
+                                if ((eventLog.Code & 0xFFFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
+                                {
+                                    length = 0xFFFFFF;
+                                }
+                                // This exact code is checked last so it overrides the widths above;
+                                // the start becomes 0 and the length int.MaxValue, so DeleteQueue
+                                // matches every code from 0 up to int.MaxValue - 1.
+                                if (eventLog.Code == 0x05FF0000)
+                                {
+                                    length = Convert.ToInt32("0x7FFFFFFF", 16);
+                                    eventLog.Code = 0;
+                                }
+                                // A clear event reports true (beep) only when at least one queued
+                                // alarm actually matched.
+                                int count = DeleteQueue(eventLog, length);
+                                if (count > 0)
+                                {
+                                    isNew = true;
+                                }
+                                break;
+                            default:
+                                break;
+                        }
+                    }
+
+                }
+                catch (Exception e)
+                {
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AddQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
+                _ReadEnable = true;
+                return isNew;
             }
-            catch (Exception e)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AddQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
-            }
-
-            _ReadEnable = true;
-            return isNew;
         }
         public bool SetLogReadClear()
         {
-            bool bRet = true;
-            _ReadEnable = false;
-
-            try
+            lock (_Lock)
             {
-                if (prWriteEnable() == true)
+                bool bRet = true;
+                _ReadEnable = false;
+
+                try
                 {
-                    // Only the range StartID .. CountTotal of slot 0 is marked as read; the
-                    // per-kind totals stay the same, while only the displayed counters are zeroed.
-                    int start = _StatusCount[0].StartID;
-                    int count = _StatusCount[0].CountTotal;
-                    for (int i = start; i < count; i++)
+                    if (prWriteEnable() == true)
                     {
-                        _StatusQueue[i].EventLog.LogRead = (int)CEventLog.FlagLogRead.READ;
+                        // Only the range StartID .. CountTotal of slot 0 is marked as read; the
+                        // per-kind totals stay the same, while only the displayed counters, and the
+                        // 0x05 count that CountDown reduces for unread entries only, are zeroed.
+                        int start = _StatusCount[0].StartID;
+                        int count = _StatusCount[0].CountTotal;
+                        for (int i = start; i < count; i++)
+                        {
+                            _StatusQueue[i].EventLog.LogRead = (int)CEventLog.FlagLogRead.READ;
+                        }
+
+                        _StatusCount[0].OutputCount = 0;
+                        _StatusCount[0].OutputCountError = 0;
+                        _StatusCount[0].OutputCountExclamation = 0;
+                        _StatusCount[0].Count0x05Alarm = 0;
+
+                        //オール画面はSTART=ALL、CNT=ALLのカウンタを減らさず、表示分のカウンタだけ0にする。
+
+                        //ALL画面以外のカウンタ配置
+                        //下から
+                        //OUTPUT_CNT=未読＋既読[所属する全てのアラーム]
+                        //INFORMATION_OUTPUT_COUNT=未読＋既読[情報のみ]
+                        //EXCLAMATION_OUTPUT_CNT=未読＋既読[警報のみ]
+                        //ERROR_OUTPUT_CNT=未読＋既読[エラーのみ]
+                        for (int i = 1; i < _StatusCount.Length; i++)
+                        {
+                            _StatusCount[i].OutputCount = 0;
+                            _StatusCount[i].OutputCountError = 0;
+                            _StatusCount[i].OutputCountExclamation = 0;
+                            _StatusCount[i].Count0x05Alarm = 0;
+                        }
+                    }
+                    else
+                    {
+                        bRet = false;
+                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "SetLogReadClear[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
                     }
 
-                    _StatusCount[0].OutputCount = 0;
-                    _StatusCount[0].OutputCountError = 0;
-                    _StatusCount[0].OutputCountExclamation = 0;
-
-                    //オール画面はSTART=ALL、CNT=ALLのカウンタを減らさず、表示分のカウンタだけ0にする。
-
-                    //ALL画面以外のカウンタ配置
-                    //下から
-                    //OUTPUT_CNT=未読＋既読[所属する全てのアラーム]
-                    //INFORMATION_OUTPUT_COUNT=未読＋既読[情報のみ]
-                    //EXCLAMATION_OUTPUT_CNT=未読＋既読[警報のみ]
-                    //ERROR_OUTPUT_CNT=未読＋既読[エラーのみ]
-                    for (int i = 1; i < _StatusCount.Length; i++)
-                    {
-                        _StatusCount[i].OutputCount = 0;
-                        _StatusCount[i].OutputCountError = 0;
-                        _StatusCount[i].OutputCountExclamation = 0;
-                    }
                 }
-                else
+                catch (Exception e)
                 {
-                    bRet = false;
-                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "SetLogReadClear[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"SetLogReadClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
+                _ReadEnable = true;
+                return bRet;
             }
-            catch (Exception e)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"SetLogReadClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
-            }
-
-            _ReadEnable = true;
-            return bRet;
         }
         
         /// <summary>
@@ -191,126 +206,132 @@ namespace VR_AL700
         /// </summary>
         public bool ReadQueue(ref tStatusQueue[] statusQueue, ref tAlarmKindCnt statusCntAll)
         {
-            bool bRet = true;
-            try
+            lock (_Lock)
             {
-                if (prReadEnable() == true)
+                bool bRet = true;
+                try
                 {
-                    // Clearing _WriteEnable makes writers waiting in prWriteEnable hold off while
-                    // the reference is handed out.
-                    _WriteEnable = false;
-                    statusQueue = _StatusQueue;
-                    statusCntAll = _StatusCount[0];
-                    _WriteEnable = true;
+                    if (prReadEnable() == true)
+                    {
+                        // Clearing _WriteEnable makes writers waiting in prWriteEnable hold off while
+                        // the reference is handed out.
+                        _WriteEnable = false;
+                        statusQueue = _StatusQueue;
+                        statusCntAll = _StatusCount[0];
+                        _WriteEnable = true;
+                    }
+                    else
+                    {
+                        bRet = false;
+                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "ReadQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
+                    }
                 }
-                else
+                catch (Exception e)
                 {
-                    bRet = false;
-                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "ReadQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"ReadQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
-            }
-            catch (Exception e)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"ReadQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
-            }
 
-            // Set again so that an exception cannot leave writers blocked.
-            _WriteEnable = true;
-            return bRet;
+                // Set again so that an exception cannot leave writers blocked.
+                _WriteEnable = true;
+                return bRet;
+            }
         }
 
         //キューから指定ログ情報を削除
         public int DeleteQueue(CEventLog.t_Event_Log eventLog, int length)
         {
-            int num = 0;
-
-            try
+            lock (_Lock)
             {
-                const int pos_all = 1;
+                int num = 0;
 
-                int start_num = -1;
-                if (_StatusCount[pos_all].CountTotal > 0)
+                try
                 {
-                    for (int i = _StatusCount[pos_all].StartID + _StatusCount[pos_all].CountTotal, j = _StatusCount[pos_all].StartID; j < i; j++)
+                    const int pos_all = 1;
+
+                    int start_num = -1;
+                    if (_StatusCount[pos_all].CountTotal > 0)
                     {
-                        // Entries are kept sorted by code, so matches form one contiguous run
-                        // inside the window StartID .. StartID + CountTotal of slot 1.
-                        if (eventLog.Code <= _StatusQueue[j].EventLog.Code && _StatusQueue[j].EventLog.Code < eventLog.Code + length)
+                        for (int i = _StatusCount[pos_all].StartID + _StatusCount[pos_all].CountTotal, j = _StatusCount[pos_all].StartID; j < i; j++)
                         {
-                            num++;
-                            // Both the overall counter (slot 0) and slot 1 are decremented with
-                            // the entry's own type and read flag, so totals stay in step with what
-                            // is removed.
-                            _StatusCount[0].CountDown((LogType)_StatusQueue[j].EventLog.Type, (CEventLog.FlagLogRead)_StatusQueue[j].EventLog.LogRead, _StatusQueue[j].EventLog.IsCode0x50Alarm());
-                            _StatusCount[pos_all].CountDown((LogType)_StatusQueue[j].EventLog.Type, (CEventLog.FlagLogRead)_StatusQueue[j].EventLog.LogRead, _StatusQueue[j].EventLog.IsCode0x50Alarm());
-
-                            _StatusQueue[j].EventLog.Code = 0;
-
-                            if (start_num < 0)
+                            // Entries are kept sorted by code, so matches form one contiguous run
+                            // inside the window StartID .. StartID + CountTotal of slot 1.
+                            if (eventLog.Code <= _StatusQueue[j].EventLog.Code && _StatusQueue[j].EventLog.Code < eventLog.Code + length)
                             {
-                                start_num = j;
+                                num++;
+                                // Both the overall counter (slot 0) and slot 1 are decremented with
+                                // the entry's own type and read flag, so totals stay in step with what
+                                // is removed.
+                                _StatusCount[0].CountDown((LogType)_StatusQueue[j].EventLog.Type, (CEventLog.FlagLogRead)_StatusQueue[j].EventLog.LogRead, _StatusQueue[j].EventLog.IsCode0x50Alarm());
+                                _StatusCount[pos_all].CountDown((LogType)_StatusQueue[j].EventLog.Type, (CEventLog.FlagLogRead)_StatusQueue[j].EventLog.LogRead, _StatusQueue[j].EventLog.IsCode0x50Alarm());
+
+                                _StatusQueue[j].EventLog.Code = 0;
+
+                                if (start_num < 0)
+                                {
+                                    start_num = j;
+                                }
+
+                                // The scan stops once as many entries as the range width have been
+                                // removed; with length 1 this removes at most one entry.
+                                if (num >= length)
+                                {
+                                    break;
+                                }
                             }
-
-                            // The scan stops once as many entries as the range width have been
-                            // removed; with length 1 this removes at most one entry.
-                            if (num >= length)
+                            else
                             {
-                                break;
+                                // Because the window is sorted, the first code at or past the end of
+                                // the range means no later entry can match.
+                                if ( _StatusQueue[j].EventLog.Code >= eventLog.Code + length )
+                                {
+                                    break;
+                                }
                             }
                         }
-                        else
+                    }
+
+                    if (num > 0)
+                    {
+                        // Entries after the removed run are shifted left by num; slot 0 was already
+                        // reduced, so the loop copies up to the new total, reading from k + num.
+                        for (int k = start_num; k < _StatusCount[0].CountTotal; k++)
                         {
-                            // Because the window is sorted, the first code at or past the end of
-                            // the range means no later entry can match.
-                            if ( _StatusQueue[j].EventLog.Code >= eventLog.Code + length )
-                            {
-                                break;
-                            }
+                            _StatusQueue[k] = _StatusQueue[k + num];
+                        }
+
+                        // When slot 1 becomes empty every sub counter is reset to zero, so any drift
+                        // left by earlier decrements does not survive.
+                        if (_StatusCount[pos_all].CountTotal == 0)
+                        {
+                            // 対象の全アラーム合計がゼロの場合
+
+
+
+                            _StatusCount[pos_all].CountError = 0;
+                            _StatusCount[pos_all].CountExclamation = 0;
+                            _StatusCount[pos_all].CountInformation = 0;
+                            _StatusCount[pos_all].OutputCount = 0;
+                            _StatusCount[pos_all].OutputCountError = 0;
+                            _StatusCount[pos_all].OutputCountExclamation = 0;
+                            _StatusCount[pos_all].OutputCountInformation = 0;
+                            _StatusCount[pos_all].Count0x05Alarm = 0;
+                        }
+
+                        // Slots after slot 1 begin later in the array, so their start indices move
+                        // back by the number of removed entries.
+                        for (int l = pos_all + 1; l < _StatusCount.Length; l++)
+                        {
+                            _StatusCount[l].StartID -= num;
                         }
                     }
                 }
-
-                if (num > 0)
+                catch (Exception ex)
                 {
-                    // Entries after the removed run are shifted left by num; slot 0 was already
-                    // reduced, so the loop copies up to the new total, reading from k + num.
-                    for (int k = start_num; k < _StatusCount[0].CountTotal; k++)
-                    {
-                        _StatusQueue[k] = _StatusQueue[k + num];
-                    }
-
-                    // When slot 1 becomes empty every sub counter is reset to zero, so any drift
-                    // left by earlier decrements does not survive.
-                    if (_StatusCount[pos_all].CountTotal == 0)
-                    {
-                        // 対象の全アラーム合計がゼロの場合
-
-
-
-                        _StatusCount[pos_all].CountError = 0;
-                        _StatusCount[pos_all].CountExclamation = 0;
-                        _StatusCount[pos_all].CountInformation = 0;
-                        _StatusCount[pos_all].OutputCount = 0;
-                        _StatusCount[pos_all].OutputCountError = 0;
-                        _StatusCount[pos_all].OutputCountExclamation = 0;
-                        _StatusCount[pos_all].OutputCountInformation = 0;
-                        _StatusCount[pos_all].Count0x05Alarm = 0;
-                    }
-
-                    // Slots after slot 1 begin later in the array, so their start indices move
-                    // back by the number of removed entries.
-                    for (int l = pos_all + 1; l < _StatusCount.Length; l++)
-                    {
-                        _StatusCount[l].StartID -= num;
-                    }
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"DeleteQueue[ 099 ] ({ex.Message})");	//EV_ACL_ERROR
                 }
-            }
-            catch (Exception ex)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"DeleteQueue[ 099 ] ({ex.Message})");	//EV_ACL_ERROR
-            }
 
-            return num;
+                return num;
+            }
         }
         //キューにログ情報を追加
         //戻り値：新規キューへの挿入結果（false:既存、true:新規)
@@ -446,37 +467,40 @@ namespace VR_AL700
 
         public bool prReadQeventlog(int idx, ref CEventLog.t_Event_Log eventlog)
         {
-            bool ret = true;
-            try
+            lock (_Lock)
             {
-                if (prReadEnable() == true)
+                bool ret = true;
+                try
                 {
-                    _WriteEnable = false;
-                    // Any index inside the full 501 slot array is accepted, including unused slots
-                    // past CountTotal.
-                    if (0 <= idx && idx < _StatusQueue.Length)
+                    if (prReadEnable() == true)
                     {
-                        eventlog = _StatusQueue[idx].EventLog;
+                        _WriteEnable = false;
+                        // Any index inside the full 501 slot array is accepted, including unused slots
+                        // past CountTotal.
+                        if (0 <= idx && idx < _StatusQueue.Length)
+                        {
+                            eventlog = _StatusQueue[idx].EventLog;
+                        }
+                        else
+                        {
+                            ret = false;
+                        }
+
+                        _WriteEnable = true;
                     }
                     else
                     {
                         ret = false;
+                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "prReadQeventlog[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
                     }
-
-                    _WriteEnable = true;
                 }
-                else
+                catch (Exception ex)
                 {
-                    ret = false;
-                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "prReadQeventlog[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
+                    VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"prReadQeventlog[ 099 ] ({ex.Message})");	//EV_ACL_ERROR
                 }
-            }
-            catch (Exception ex)
-            {
-                VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"prReadQeventlog[ 099 ] ({ex.Message})");	//EV_ACL_ERROR
-            }
 
-            return ret;
+                return ret;
+            }
         }
 
         /// <summary>
@@ -578,8 +602,8 @@ namespace VR_AL700
                     }
                 }
 
-                // Count0x05Alarm is only reduced for unread entries, while CountUp always
-                // increases it.
+                // Count0x05Alarm counts unread entries, as the Output counters do: it is only
+                // reduced for unread entries, and SetLogReadClear zeroes it.
                 if (IsCode0x50Alarm)
                 {
                     if (logRead < CEventLog.FlagLogRead.READ)

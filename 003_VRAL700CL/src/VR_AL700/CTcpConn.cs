@@ -346,6 +346,8 @@ namespace VR_AL700
             }
             finally
             {
+                // 接続、送信、切断のどこで失敗してもソケットは閉じる
+                if (_TcpSocket != null) { _TcpSocket.Close(); }
                 prGenerateEventlog();
             }
         }
@@ -684,7 +686,7 @@ namespace VR_AL700
                                     if (_ProductHeader.IndexOf(HEADER_KEY_VRL1) == 0)
                                     {
                                         //VR-L1xxはエラー解除がアラームコードと違うタイミング送られてくる
-                                        tCheckEventLog[j2].OK = prCheckOnAlarmVrL1xx(tCheckEventLog[i].eventlog.Code, tCheckEventLog[j2].eventlog.Code);
+                                        tCheckEventLog[j2].OK = tCheckEventLog[j2].OK & prCheckOnAlarmVrL1xx(tCheckEventLog[i].eventlog.Code, tCheckEventLog[j2].eventlog.Code);
                                     }
 
                                 }

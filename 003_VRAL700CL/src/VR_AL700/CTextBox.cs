@@ -33,6 +33,8 @@ namespace VR_AL700
         {
             // Assigning Text here raises this handler again, but the filtered text passes the same
             // filter unchanged, so the nested call leaves it as it is.
+            int selStart = this.SelectionStart;
+            int length = this.Text.Length;
             switch (TextBox_Type)
             {
                 //全角文字の禁止
@@ -45,6 +47,11 @@ namespace VR_AL700
                 case 4:
                     this.Text = TextBoxIPCheck();
                     break;
+            }
+            // 除いた文字の分だけ戻した位置にキャレットを戻す
+            if (this.Text.Length != length)
+            {
+                this.SelectionStart = Math.Max(0, selStart - (length - this.Text.Length));
             }
 
             base.OnTextChanged(e);
@@ -175,12 +182,13 @@ namespace VR_AL700
         }
         private String TextBoxIPCheck()
         {
-            // Only digits reach int.Parse, so its input always consists of digits.
+            // Only digits get this far; a number too large for an int counts as past every cap.
             string Str = TextBoxNumCheck();
 
             if (Str.Length > 0)
             {
-                int iStr = int.Parse(Str);
+                int iStr;
+                if (!int.TryParse(Str, out iStr)) { iStr = int.MaxValue; }
 
                 if(iStr < 0)
                 {

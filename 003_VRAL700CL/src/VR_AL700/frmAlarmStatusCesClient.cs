@@ -413,6 +413,8 @@ namespace VR_AL700
                 }
 
                 for (int i = 0; i < CMemoryMapUSB.MAX_BOARD_CH; i++){
+                    // 前回の表示で作った画像は、新しい画像に替える前に解放する
+                    if (picChannnel[i].Image != null) { picChannnel[i].Image.Dispose(); }
                     if(i < _ChInfo[_NowSelectSlot].ChannelLength){
                         // Shows the channel number in the slot and, in brackets, its number across
                         // all slots. Example: slot start 24, i = 0 gives " 1 (25)".

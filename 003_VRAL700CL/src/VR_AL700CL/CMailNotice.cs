@@ -256,8 +256,8 @@ namespace VR_AL700CL
             catch (Exception ex)
             {
                 Program.WriteDebugLogForce(VR_AL700.LogWriteTo.ERR, CLASS_NAME, "", string.Format("prAddSendQMail[ 099 ] ({0})", ex.Message));
+                return false;
             }
-            // Always returns true; a failure to queue is only written to the debug log.
             return true;
         }
         /// <summary>
@@ -270,8 +270,7 @@ namespace VR_AL700CL
             {
                 //メール送信キューに溜まったイベントログの送信開始
                 if (_ThreadSendMailQueue != null
-                    && _ThreadSendMailQueue.ThreadState != ThreadState.Stopped
-                    && _ThreadSendMailQueue.ThreadState != ThreadState.StopRequested)
+                    && (_ThreadSendMailQueue.ThreadState & (ThreadState.Stopped | ThreadState.StopRequested)) == 0)
                 {
                     return false;
                 }
@@ -306,18 +305,18 @@ namespace VR_AL700CL
                 {
                     return;
                 }
-                tSessionEventlog[] _SendMailQueueTemp = new tSessionEventlog[CSendMailQueue.MAX_SEND_MAIL_QUEUE];   //メール送信一時格納域
+                // One slot more than the queue holds, for the read that reaches the write position
+                tSessionEventlog[] _SendMailQueueTemp = new tSessionEventlog[CSendMailQueue.MAX_SEND_MAIL_QUEUE + 1];   //メール送信一時格納域
                 int _SendMailQueueTempCount = 0;
                 int ap = 0;
-                // Copies the queue from position 0 until prReadQ returns false; reading up to the
-                // write position also clears the queue, so the entries are owned by this send from
-                // here on.
-                for (ap = 0; _CSendMailQueue.prReadQ(ap, ref _SendMailQueueTemp[ap], true); ap++)
+                // Copies the queue from its oldest entry, wrapping past the last slot, until
+                // prReadQ returns false; reading up to the write position also clears the queue, so
+                // the entries are owned by this send from here on.
+                for (ap = 0; _CSendMailQueue.prReadQ((_CSendMailQueue.OldAPP + ap) % _CSendMailQueue._MaxQueue, ref _SendMailQueueTemp[ap], true); ap++)
                 {
                 }
 
-                // Nothing valid was read, for example when the oldest entry is not at position 0
-                // after wrapping, so no mail is built.
+                // Nothing valid was read, so no mail is built.
                 if (ap == 0)
                 {
                     return;
@@ -431,15 +430,16 @@ namespace VR_AL700CL
             public const int MAX_SEND_MAIL_QUEUE = 100;             //メール送信キュー件数
 
             //変数
-            private static CMailNotice.tSessionEventlog[] _tQueue = new CMailNotice.tSessionEventlog[MAX_SEND_MAIL_QUEUE];     //メール送信キュー
+            private static CMailNotice.tSessionEventlog[] _tQueue = new CMailNotice.tSessionEventlog[MAX_SEND_MAIL_QUEUE + 1];     //メール送信キュー
             private static int _Count;                               //メール送信キュー滞留数
             private static int _OldAP;                               //メール送信キュー送り
             private static int _NextAP;                              //メール送信キュー戻り
             /// <summary>
-            /// A plain flag with no lock or memory barrier; a reader only waits while it sees the
-            /// flag set.
+            /// A plain flag with no memory barrier; a reader only waits while it sees the flag set.
+            /// The exclusion itself is _Lock.
             /// </summary>
             private static bool _isWrite = false;                    //メール送信キュー使用フラグ
+            private static readonly object _Lock = new object();    //書込みと読込み(全クリアを含む)の排他
             public int Count
             {
                 get
@@ -483,7 +483,7 @@ namespace VR_AL700CL
                 // Replacing the array drops every stored entry, not just the positions, so nothing
                 // read earlier can be read again.
                 _tQueue = null;
-                _tQueue = new CMailNotice.tSessionEventlog[MAX_SEND_MAIL_QUEUE];
+                _tQueue = new CMailNotice.tSessionEventlog[MAX_SEND_MAIL_QUEUE + 1];
             }
             /// <summary>
             /// メール送信キュー書込み
@@ -491,39 +491,40 @@ namespace VR_AL700CL
             /// <param name="se">メール送信キュー書込み情報</param>
             public void prAddQ(CMailNotice.tSessionEventlog se)
             {
-                //排他開始
-                CSendMailQueue._isWrite = true;
-
-                // The ring has _MaxQueue slots but the backing array has only MAX_SEND_MAIL_QUEUE;
-                // with the default values index 100 is outside the array, so this write throws
-                // there.
-                _tQueue[_NextAP] = se;
-                _NextAP++;
-                // Wraps the write position after _MaxQueue slots; with the default 101 the
-                // positions run 0 to 100.
-                if (_NextAP >= _MaxQueue)
+                lock (_Lock)
                 {
-                    _NextAP = 0;
-                }
+                    //排他開始
+                    CSendMailQueue._isWrite = true;
 
-                // Full is reached at _MaxQueueValid entries, one below the slot count, so one slot
-                // always separates the newest entry from the oldest.
-                if (_Count == _MaxQueueValid)
-                {
-                    // The queue is full, so the oldest entry is dropped by moving the read start
-                    // forward; the count stays at its limit of _MaxQueueValid.
-                    _OldAP++;
-                    if (_OldAP >= _MaxQueue)
+                    // The backing array has the ring's _MaxQueue slots, positions 0 to 100.
+                    _tQueue[_NextAP] = se;
+                    _NextAP++;
+                    // Wraps the write position after _MaxQueue slots; with the default 101 the
+                    // positions run 0 to 100.
+                    if (_NextAP >= _MaxQueue)
                     {
-                        _OldAP = 0;
+                        _NextAP = 0;
                     }
+
+                    // Full is reached at _MaxQueueValid entries, one below the slot count, so one slot
+                    // always separates the newest entry from the oldest.
+                    if (_Count == _MaxQueueValid)
+                    {
+                        // The queue is full, so the oldest entry is dropped by moving the read start
+                        // forward; the count stays at its limit of _MaxQueueValid.
+                        _OldAP++;
+                        if (_OldAP >= _MaxQueue)
+                        {
+                            _OldAP = 0;
+                        }
+                    }
+                    else
+                    {
+                        _Count++;
+                    }
+                    //排他終了
+                    CSendMailQueue._isWrite = false;
                 }
-                else
-                {
-                    _Count++;
-                }
-                //排他終了
-                CSendMailQueue._isWrite = false;
             }
             /// <summary>
             /// メール送信キュー読込み
@@ -534,44 +535,47 @@ namespace VR_AL700CL
             /// <returns>false:ソースポインタエラー/有効データなし true:正常</returns>
             public bool prReadQ(int ap, ref CMailNotice.tSessionEventlog se, bool isAllClearOnNew)
             {
-                // Positions from 0 up to _MaxQueue minus one are accepted; anything outside
-                // returns false without waiting on a write.
-                if (ap < 0 || ap >= _MaxQueue)
+                lock (_Lock)
                 {
-                    return false;
-                }
-                // Waits up to about SLEEP_IS_WRITE times COUNT_IS_WRITE milliseconds, 1 x 1000 =
-                // one second, for a write to finish; if it times out, reading still goes ahead.
-                prWaitWrite();
-                if (_Count == 0)
-                {
-                    return false;
-                }
-                // Reaching the write position means every queued entry has been read; with
-                // isAllClearOnNew set the whole queue is emptied here, so entries are read once
-                // only.
-                if (ap == _NextAP)
-                {
-                    //読込みポインタが書込みポインタに追いついた
-                    if (isAllClearOnNew)
+                    // Positions from 0 up to _MaxQueue minus one are accepted; anything outside
+                    // returns false without waiting on a write.
+                    if (ap < 0 || ap >= _MaxQueue)
                     {
-                        prAllClearQ();
-                    }
-                    return false;
-                }
-                // Treats a position as valid when it lies from _OldAP up to _NextAP, including the
-                // case where that range wraps past the end; example with 101 slots, _OldAP 95 and
-                // _NextAP 3: positions 95 to 100 and 0 to 2 are valid, 3 to 94 are not.
-                if (_OldAP > ap || ap >= _NextAP)
-                {
-                    if (_NextAP <= ap && ap < _OldAP)
-                    {
-                        //有効データの範囲外
                         return false;
                     }
+                    // Waits up to about SLEEP_IS_WRITE times COUNT_IS_WRITE milliseconds, 1 x 1000 =
+                    // one second, for a write to finish; if it times out, reading still goes ahead.
+                    prWaitWrite();
+                    if (_Count == 0)
+                    {
+                        return false;
+                    }
+                    // Reaching the write position means every queued entry has been read; with
+                    // isAllClearOnNew set the whole queue is emptied here, so entries are read once
+                    // only.
+                    if (ap == _NextAP)
+                    {
+                        //読込みポインタが書込みポインタに追いついた
+                        if (isAllClearOnNew)
+                        {
+                            prAllClearQ();
+                        }
+                        return false;
+                    }
+                    // Treats a position as valid when it lies from _OldAP up to _NextAP, including the
+                    // case where that range wraps past the end; example with 101 slots, _OldAP 95 and
+                    // _NextAP 3: positions 95 to 100 and 0 to 2 are valid, 3 to 94 are not.
+                    if (_OldAP > ap || ap >= _NextAP)
+                    {
+                        if (_NextAP <= ap && ap < _OldAP)
+                        {
+                            //有効データの範囲外
+                            return false;
+                        }
+                    }
+                    se = _tQueue[ap];
+                    return true;
                 }
-                se = _tQueue[ap];
-                return true;
             }
             /// <summary>
             /// Writeが終わっているかどうかを確認し、Writeアクセスの場合は待ち状態に入る
@@ -1280,23 +1284,24 @@ namespace VR_AL700CL
                 smtpPassword = _tAlarmReport.Password;
             }
 
-            // Relies on the EHLO reply still being in ResponseMessage; the methods are tried
-            // strongest first, CRAM-MD5, then PLAIN, then LOGIN, until one succeeds.
-            if (smtp.ResponseMessage.IndexOf("AUTH") >= 0)
+            // The EHLO reply is kept before the first AUTH replaces ResponseMessage; the methods are
+            // tried strongest first, CRAM-MD5, then PLAIN, then LOGIN, until one succeeds.
+            string ehlo = smtp.ResponseMessage;
+            if (ehlo.IndexOf("AUTH") >= 0)
             {
                 try
                 {
-                    if (!result && smtp.ResponseMessage.IndexOf("CRAM-MD5") >= 0)
+                    if (!result && ehlo.IndexOf("CRAM-MD5") >= 0)
                     {
                         result = smtp.AuthCramMD5(smtpAccount, smtpPassword);
                     }
 
-                    if (!result && smtp.ResponseMessage.IndexOf("PLAIN") >= 0)
+                    if (!result && ehlo.IndexOf("PLAIN") >= 0)
                     {
                         result = smtp.AuthPlain(smtpAccount, smtpPassword);
                     }
 
-                    if (!result && smtp.ResponseMessage.IndexOf("LOGIN") >= 0)
+                    if (!result && ehlo.IndexOf("LOGIN") >= 0)
                     {
                         result = smtp.AuthLogin(smtpAccount, smtpPassword);
                     }

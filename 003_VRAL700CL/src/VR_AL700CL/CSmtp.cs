@@ -110,6 +110,7 @@ namespace VR_AL700CL
             }
             catch (Exception excep)
             {
+                _Socket.Close();
                 throw new Exception(String.Format("メールサーバー接続エラー：{0}", excep.Message));
             }
         }
@@ -269,12 +270,13 @@ namespace VR_AL700CL
             bool result = true;
             // SMTP・・・TCPポート接続要求
             if (result == true) result = this.OpenAndReceive(_SmtpServer, _SmtpPort, SMTP_RESULT_CODE_READY);
+            bool ready = result;
 
             // EHLO送信
             if (result == true) result = this.SendAndReceive(string.Format(SMTP_COMMAND_EHLO, hostName), SMTP_RESULT_CODE_ACTION_OK_COMPLETED);
 
-            // EHLO送信失敗ならHELOで再送
-            if (result == false) result = this.SendAndReceive(string.Format(SMTP_COMMAND_HELO, hostName), SMTP_RESULT_CODE_ACTION_OK_COMPLETED);
+            // EHLO送信失敗ならHELOで再送(サーバが220で受け付けた時だけ)
+            if (ready && result == false) result = this.SendAndReceive(string.Format(SMTP_COMMAND_HELO, hostName), SMTP_RESULT_CODE_ACTION_OK_COMPLETED);
 
             if (result == false) this.Close();
 
@@ -547,19 +549,25 @@ namespace VR_AL700CL
         {
             bool result = true;
 
-            // TCP接続要求
-            if (result == true) result = OpenAndReceive(hostName, port, POP3_RESULT_CODE_OK);
+            try
+            {
+                // TCP接続要求
+                if (result == true) result = OpenAndReceive(hostName, port, POP3_RESULT_CODE_OK);
 
-            // USER
-            if (result == true) result = SendAndReceive(String.Format(POP3_COMMAND_USER, account), POP3_RESULT_CODE_OK);
+                // USER
+                if (result == true) result = SendAndReceive(String.Format(POP3_COMMAND_USER, account), POP3_RESULT_CODE_OK);
 
-            // PASS
-            if (result == true) result = SendAndReceive(String.Format(POP3_COMMAND_PASS, password), POP3_RESULT_CODE_OK);
+                // PASS
+                if (result == true) result = SendAndReceive(String.Format(POP3_COMMAND_PASS, password), POP3_RESULT_CODE_OK);
 
-            // QUIT
-            if (result == true) result = SendAndReceive(POP3_COMMAND_QUIT, POP3_RESULT_CODE_OK);
-
-            Close();
+                // QUIT
+                if (result == true) result = SendAndReceive(POP3_COMMAND_QUIT, POP3_RESULT_CODE_OK);
+            }
+            finally
+            {
+                // コマンドが例外で終わっても閉じる
+                Close();
+            }
 
             return result;
         }

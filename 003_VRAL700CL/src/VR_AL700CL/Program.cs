@@ -516,9 +516,7 @@ namespace VR_AL700CL
                 // discarded at the top of the method.
                 if (className != CLASS_NAME)
                 {
-                    // The format uses three placeholders for four arguments, so ex.Message is
-                    // never included in the text.
-                    WriteDebugLogForce(CLASS_NAME, string.Format("{0}___{1}({2}))", type, className, logText, ex.Message));
+                    WriteDebugLogForce(CLASS_NAME, string.Format("{0}___{1}({2}))({3})", type, className, logText, ex.Message));
                 }
             }
         }

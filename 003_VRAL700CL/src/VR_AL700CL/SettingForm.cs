@@ -877,10 +877,9 @@ namespace VR_AL700CL {
                         ret.Account = text_POP3_User.Text;
                         // An empty password box is still encrypted and stored.
                         ret.Password = VR_Cryptography.CCryptography.EncryptString(text_POP3_Password.Text);
-                        // int.Parse throws if the box is empty or not numeric. The POP3 port
-                        // therefore needs digits even when POP3 is not used, because this line
-                        // always runs.
-                        ret.POP3_Port = int.Parse(text_POP3_Port.Text);
+                        // An empty box, which CheckAlarmMail lets through while POP3 is not used,
+                        // keeps the stored port.
+                        ret.POP3_Port = text_POP3_Port.Text.Length > 0 ? int.Parse(text_POP3_Port.Text) : CCesSetting.m_Setting.Alarm_Report.POP3_Port;
 
                         if (check_SMTP_Authentication.Checked == true) {
                                 ret.SMTPAuthentication = SelectFlag.On;
@@ -896,9 +895,8 @@ namespace VR_AL700CL {
                         ret.SMTP_Server = text_SMTP_Name.Text;
                         ret.SMTPAccount = text_SMTP_User.Text;
                         // Reaches here only after CheckAlarmMail has parsed the SMTP port when
-                        // sending is on. When sending is off, the box is parsed without that
-                        // check.
-                        ret.SMTP_Port = int.Parse(text_SMTP_Port.Text);
+                        // sending is on. When sending is off, an empty box keeps the stored port.
+                        ret.SMTP_Port = text_SMTP_Port.Text.Length > 0 ? int.Parse(text_SMTP_Port.Text) : CCesSetting.m_Setting.Alarm_Report.SMTP_Port;
                         ret.SMTPPassword = VR_Cryptography.CCryptography.EncryptString(text_SMTP_Password.Text);
                         ret.CheckSendTime_Hour = CCesSetting.m_Setting.Alarm_Report.CheckSendTime_Hour;
                         ret.CheckSendTime_Minute = CCesSetting.m_Setting.Alarm_Report.CheckSendTime_Minute;

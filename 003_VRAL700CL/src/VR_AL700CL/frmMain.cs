@@ -733,11 +733,10 @@ namespace VR_AL700CL
             // メール送信中であれば送信停止
             if (_ThreadSendKeepAlive != null)
             {
-                // A started background thread that is still running reports
-                // ThreadState.Background. While the previous keep-alive send is in that state, no
-                // second send is started. A thread that has finished reports another state, so a
-                // new one may be created.
-                if (_ThreadSendKeepAlive.ThreadState == System.Threading.ThreadState.Background)
+                // While the previous keep-alive send is still running (also while it sleeps or
+                // waits on the network), no second send is started. Once it has finished, a new
+                // one may be created.
+                if (_ThreadSendKeepAlive.IsAlive)
                 {
                     return;
                 }

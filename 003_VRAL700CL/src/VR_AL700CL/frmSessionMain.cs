@@ -2421,7 +2421,7 @@ namespace VR_AL700CL
                 TimeSpan ts = DateTime.Now - dt;
                 // Hours come from TotalHours, so a connection running past a day keeps counting.
                 // For example, 1 day 2 h 5 min shows about "26:05:..".
-                return string.Format("{0:00}:{1:00}:{2:00}", ts.TotalHours, ts.Minutes, ts.Seconds);
+                return string.Format("{0:00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
             }
         }
 

@@ -16,7 +16,7 @@ namespace VR_AL700CL
         /// <summary>
         /// Both bounds are inclusive in CheckInput.
         /// </summary>
-        const int MIN_PORT_NUN = 0;
+        const int MIN_PORT_NUN = 1;
 
         #endregion
 
