@@ -324,11 +324,11 @@ namespace DatabaseLibrary_Npgsql
                 ErrorCodeConvert(e);
                 // 998 overwrites the converted code, but the message from ErrorCodeConvert is
                 // kept.
-                _ErrorCode = 998;
+                _ErrorCode = CSearchParam.DB_OPEN_ERROR;
             }
             catch (Exception e)
             {
-                _ErrorCode = 998;
+                _ErrorCode = CSearchParam.DB_OPEN_ERROR;
                 _ErrorMessage = e.Message;
             }
             _NowExecute = false;
@@ -353,7 +353,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
             }
             finally
@@ -430,8 +430,7 @@ namespace DatabaseLibrary_Npgsql
         /// <param name="CommandInfo">実行するコマンドの情報</param>
         private void ThreadExecuteSelect(object CommandInfo)
         {
-            SELDEL_COMMAND_INFO cmd = new SELDEL_COMMAND_INFO();
-            cmd = (SELDEL_COMMAND_INFO)CommandInfo;
+            SELDEL_COMMAND_INFO cmd = (SELDEL_COMMAND_INFO)CommandInfo;
             try
             {
                 OleDbCommand TransferCommand = new OleDbCommand(cmd.CommandText, _conn);
@@ -477,7 +476,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
             }
             finally
@@ -563,8 +562,7 @@ namespace DatabaseLibrary_Npgsql
         /// <param name="CommandInfo">実行するコマンドの情報</param>
         private void ThreadExecuteInUp(object CommandInfo)
         {
-            INUP_COMMAND_INFO cmd = new INUP_COMMAND_INFO();
-            cmd = (INUP_COMMAND_INFO)CommandInfo;
+            INUP_COMMAND_INFO cmd = (INUP_COMMAND_INFO)CommandInfo;
             try
             {
                 OleDbDataAdapter adapter = new OleDbDataAdapter();
@@ -592,7 +590,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
             }
             finally
@@ -614,7 +612,7 @@ namespace DatabaseLibrary_Npgsql
         {
             if (InsertData == null)
             {
-                _ErrorCode = 100;
+                _ErrorCode = CSearchParam.DB_COMMAND_ERROR;
                 _ErrorMessage = "登録データテーブルがnullです。";
                 return string.Empty;
             }
@@ -649,7 +647,7 @@ namespace DatabaseLibrary_Npgsql
         {
             if (UpdateData == null)
             {
-                _ErrorCode = 100;
+                _ErrorCode = CSearchParam.DB_COMMAND_ERROR;
                 _ErrorMessage = "更新データテーブルがnullです。";
                 return string.Empty;
             }
@@ -843,11 +841,11 @@ namespace DatabaseLibrary_Npgsql
                     case TYPE_BINDING:
                         if (CommandText == null || CommandText.Length == 0)
                         {
-                            ret = 100;
+                            ret = CSearchParam.DB_COMMAND_ERROR;
                         }
                         break;
                     default:
-                        ret = 100;
+                        ret = CSearchParam.DB_COMMAND_ERROR;
                         break;
                 }
             }
@@ -855,7 +853,7 @@ namespace DatabaseLibrary_Npgsql
             // データベース接続判定
             if (ret == 0 && Status != STATUS_OPEN)
             {
-                ret = 101;
+                ret = CSearchParam.DB_STATUS_ERROR;
             }
 
             // Every call overwrites _ErrorCode, including with 0, so an earlier error is cleared
@@ -879,12 +877,12 @@ namespace DatabaseLibrary_Npgsql
                     break;
 
                 case ACCESS_QUERY_CANCEL:
-                    _ErrorCode = 1;
+                    _ErrorCode = CSearchParam.DB_ABORT;
                     _ErrorMessage = oe.Message;
                     break;
 
                 default:
-                    _ErrorCode = 999;
+                    _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                     _ErrorMessage = string.Format("{0}", oe.Message);
                     break;
             }

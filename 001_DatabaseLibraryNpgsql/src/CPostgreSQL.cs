@@ -196,10 +196,10 @@ namespace DatabaseLibrary_Npgsql
 			}
 			catch(NpgsqlException ne) {
 				ErrorCodeConvert(ne);
-				_ErrorCode = 998;
+				_ErrorCode = CSearchParam.DB_OPEN_ERROR;
 			}
 			catch(Exception e) {
-				_ErrorCode = 998;
+				_ErrorCode = CSearchParam.DB_OPEN_ERROR;
 				_ErrorMessage = e.Message;
 			}
 			_NowExecute = false;
@@ -217,11 +217,11 @@ namespace DatabaseLibrary_Npgsql
 				ErrorCodeConvert(ne);
 			}
 			catch(Exception e) {
-				_ErrorCode = 999;
+				_ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
 				_ErrorMessage = e.Message;
 			}
 			finally{
-				if(_ErrorCode == 0) { ((IDisposable)_conn).Dispose(); }
+				if(_ErrorCode == 0) { _conn.Dispose(); }
 				_NowExecute = false;
 			}
 		}
@@ -330,7 +330,7 @@ namespace DatabaseLibrary_Npgsql
 				ErrorCodeConvert(ne);
 			}
 			catch(Exception e) {
-				_ErrorCode = 999;
+				_ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
 				_ErrorMessage = e.Message;
 			}
 			finally {
@@ -428,7 +428,7 @@ namespace DatabaseLibrary_Npgsql
 				ErrorCodeConvert(ne);
 			}
 			catch(Exception e) {
-				_ErrorCode = 999;
+				_ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
 				_ErrorMessage = e.Message;
 			}
 			finally {
@@ -442,7 +442,7 @@ namespace DatabaseLibrary_Npgsql
 		// Insertコマンド文の編集
 		public string EditInsertCommand(System.Data.DataTable InsertData) {
 			if(InsertData==null) {
-				_ErrorCode = 100;
+				_ErrorCode = CSearchParam.DB_COMMAND_ERROR;
 				_ErrorMessage = "登録データテーブルがnullです。";
 				return string.Empty;
 			}
@@ -469,7 +469,7 @@ namespace DatabaseLibrary_Npgsql
 		public string EditUpdateCommand(System.Data.DataTable UpdateData, string[] SetCols, string[] WhereCols) {
 			int iNum = 0;
 			if(UpdateData==null) {
-				_ErrorCode = 100;
+				_ErrorCode = CSearchParam.DB_COMMAND_ERROR;
 				_ErrorMessage = "更新データテーブルがnullです。";
 				return string.Empty;
 			}
@@ -503,7 +503,7 @@ namespace DatabaseLibrary_Npgsql
 		public string EditDeleteCommand(System.Data.DataTable DeleteData, string[] WhereCols) {
 			int iNum = 0;
 			if(DeleteData==null) {
-				_ErrorCode = 100;
+				_ErrorCode = CSearchParam.DB_COMMAND_ERROR;
 				_ErrorMessage = "削除データテーブルがnullです。";
 				return string.Empty;
 			}
@@ -671,39 +671,39 @@ namespace DatabaseLibrary_Npgsql
 		// Option コマンド情報のチェック
 		private bool CheckCommandInfo(string CommandText, int QueryType) {
 			// コマンドのNullチェック
-			long num = 0;
+			long errorCode = 0;
 			switch(QueryType) {
 				case TYPE_NO_QUERY:
 				case TYPE_SCALAR:
 				case TYPE_READER:
 				case TYPE_BINDING:
-					if(CommandText==null || CommandText.Length==0) { num = 100; }
+					if(CommandText==null || CommandText.Length==0) { errorCode = CSearchParam.DB_COMMAND_ERROR; }
 					break;
 				case TYPE_BINDING_PLURAL:
-					if(_TableMap.Count==0) { num = 100; }
+					if(_TableMap.Count==0) { errorCode = CSearchParam.DB_COMMAND_ERROR; }
 					else if(_TableMap.Count!=_TableMap.Command.Length || _TableMap.Count!=_TableMap.TableName.Length) {
-						num = 100;
+						errorCode = CSearchParam.DB_COMMAND_ERROR;
 					}
 					else{
 						for(int iNum=0; iNum<_TableMap.Count; iNum++) {
 							if(_TableMap.Command[iNum]==null || _TableMap.Command[iNum].Length==0 ||
 								_TableMap.TableName[iNum]==null || _TableMap.TableName[iNum].Length==0) {
-								num = 100;
+								errorCode = CSearchParam.DB_COMMAND_ERROR;
 								break;
 							}
 						}
 					}
 					break;
 				default:
-					num = 100;
+					errorCode = CSearchParam.DB_COMMAND_ERROR;
 					break;
 			}
 
-			if(num==0) {
-				if(Status != STATUS_OPEN) { num = 101; }
+			if(errorCode==0) {
+				if(Status != STATUS_OPEN) { errorCode = CSearchParam.DB_STATUS_ERROR; }
 			}
 
-			_ErrorCode = num;
+			_ErrorCode = errorCode;
 			return (_ErrorCode == 0);
 		}
 
@@ -716,11 +716,11 @@ namespace DatabaseLibrary_Npgsql
 					_ErrorMessage = "";
 					break;
 				case POSTGRE_QUERY_CANCEL:
-					_ErrorCode = 1;
+					_ErrorCode = CSearchParam.DB_ABORT;
 					_ErrorMessage = ne.Message;
 					break;
 				default:
-					_ErrorCode = 999;
+					_ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
 					_ErrorMessage = string.Format("{0} ({1})", ne.Message, pe != null ? pe.Statement : null);
 					break;
 			}

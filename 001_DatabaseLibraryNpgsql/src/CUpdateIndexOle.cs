@@ -257,7 +257,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -289,7 +289,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -341,7 +341,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -369,7 +369,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -400,7 +400,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -497,7 +497,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
@@ -522,7 +522,7 @@ namespace DatabaseLibrary_Npgsql
             }
             catch (Exception e)
             {
-                _ErrorCode = 999;
+                _ErrorCode = CSearchParam.DB_UNKNOWN_ERROR;
                 _ErrorMessage = e.Message;
                 ret = false;
             }
