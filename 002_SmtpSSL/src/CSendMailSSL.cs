@@ -31,24 +31,24 @@ namespace SmtpSSL
         };
 
         // 応答結果コード
-        private const int RESULT_CODE_CRAM_MD5_AUTH_ERR = (int)0x05200501;
+        private const int RESULT_CODE_CRAM_MD5_AUTH_ERR = 0x05200501;
         /// <summary>
         /// Codes follow the pattern 0x0520SSNN, where SS is the failing stage and NN the case. For
         /// example, 0x052006 is the PLAIN stage and 01 its first case.
         /// </summary>
-        private const int RESULT_CODE_PLAIN_AUTH_ERR = (int)0x05200601;
-        private const int RESULT_CODE_LOGIN_AUTH_ERR = (int)0x05200701;
+        private const int RESULT_CODE_PLAIN_AUTH_ERR = 0x05200601;
+        private const int RESULT_CODE_LOGIN_AUTH_ERR = 0x05200701;
         /// <summary>
         /// The 0x052099NN range marks exceptions for which no lower layer recorded a specific code.
         /// </summary>
-        private const int RESULT_UNEXPECTED_ERR = (int)0x05209901;  // 想定外のエラー
-        private const int RESULT_UNEXPECTED_OPEN_ERR = (int)0x05209901;  // 想定外のエラー
-        private const int RESULT_UNEXPECTED_AUTH_ERR = (int)0x05209902;  // 想定外のエラー
-        private const int RESULT_UNEXPECTED_ENVELOPE_ERR = (int)0x05209903;  // 想定外のエラー
-        private const int RESULT_UNEXPECTED_SEND_ERR = (int)0x05209904;  // 想定外のエラー
+        private const int RESULT_UNEXPECTED_ERR = 0x05209901;  // 想定外のエラー
+        private const int RESULT_UNEXPECTED_OPEN_ERR = 0x05209901;  // 想定外のエラー
+        private const int RESULT_UNEXPECTED_AUTH_ERR = 0x05209902;  // 想定外のエラー
+        private const int RESULT_UNEXPECTED_ENVELOPE_ERR = 0x05209903;  // 想定外のエラー
+        private const int RESULT_UNEXPECTED_SEND_ERR = 0x05209904;  // 想定外のエラー
 
         // 正常終了コード
-        private const int RESULT_CODE_NORMAL_END = (int)0x05201100;
+        private const int RESULT_CODE_NORMAL_END = 0x05201100;
 
         #endregion
 

@@ -95,18 +95,18 @@ namespace SmtpSSL
 		public const string SMTP_AUTH_DATA_CRAM_MD5		= "CRAM-MD5";
 	
 		// 応答結果コード
-		private const int RESULT_CODE_OPEN_ERR					= (int)0x05200101;
-		private const int RESULT_CODE_SSL_OPEN_ERR				= (int)0x05200102;
-		private const int RESULT_CODE_SSL_STARTTLS_OPEN_ERR		= (int)0x05200103;
-		private const int RESULT_CODE_OPEN_OTHER_ERR			= (int)0x05200199;
+		private const int RESULT_CODE_OPEN_ERR					= 0x05200101;
+		private const int RESULT_CODE_SSL_OPEN_ERR				= 0x05200102;
+		private const int RESULT_CODE_SSL_STARTTLS_OPEN_ERR		= 0x05200103;
+		private const int RESULT_CODE_OPEN_OTHER_ERR			= 0x05200199;
 
-		private const int RESULT_CODE_STARTTLS_NOT_SUPPORTED	= (int)0x05200201;
-		private const int RESULT_CODE_STARTTLS_CMD_ERR			= (int)0x05200301;
-		private const int RESULT_CODE_EHLO_ERR					= (int)0x05200401;
+		private const int RESULT_CODE_STARTTLS_NOT_SUPPORTED	= 0x05200201;
+		private const int RESULT_CODE_STARTTLS_CMD_ERR			= 0x05200301;
+		private const int RESULT_CODE_EHLO_ERR					= 0x05200401;
 
-		private const int RESULT_CODE_ENVELOPE_ERR				= (int)0x05200801;
-		private const int RESULT_CODE_TEXTSEND_ERR				= (int)0x05200901;
-		private const int RESULT_CLOSE_ERR						= (int)0x05201001;
+		private const int RESULT_CODE_ENVELOPE_ERR				= 0x05200801;
+		private const int RESULT_CODE_TEXTSEND_ERR				= 0x05200901;
+		private const int RESULT_CLOSE_ERR						= 0x05201001;
 
 		// 送信処理
 		private string				_SmtpServer		= "127.0.0.1"; // Sendmailサーバー
