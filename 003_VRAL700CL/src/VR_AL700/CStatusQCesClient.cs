@@ -242,7 +242,7 @@ namespace VR_AL700
         {
             lock (_Lock)
             {
-                int num = 0;
+                int deleteCount = 0;
 
                 try
                 {
@@ -257,7 +257,7 @@ namespace VR_AL700
                             // inside the window StartID .. StartID + CountTotal of slot 1.
                             if (eventLog.Code <= _StatusQueue[j].EventLog.Code && _StatusQueue[j].EventLog.Code < eventLog.Code + length)
                             {
-                                num++;
+                                deleteCount++;
                                 // Both the overall counter (slot 0) and slot 1 are decremented with
                                 // the entry's own type and read flag, so totals stay in step with what
                                 // is removed.
@@ -273,7 +273,7 @@ namespace VR_AL700
 
                                 // The scan stops once as many entries as the range width have been
                                 // removed; with length 1 this removes at most one entry.
-                                if (num >= length)
+                                if (deleteCount >= length)
                                 {
                                     break;
                                 }
@@ -290,13 +290,13 @@ namespace VR_AL700
                         }
                     }
 
-                    if (num > 0)
+                    if (deleteCount > 0)
                     {
-                        // Entries after the removed run are shifted left by num; slot 0 was already
-                        // reduced, so the loop copies up to the new total, reading from k + num.
+                        // Entries after the removed run are shifted left by deleteCount; slot 0 was
+                        // already reduced, so the loop copies up to the new total, reading from k + deleteCount.
                         for (int k = start_num; k < _StatusCount[0].CountTotal; k++)
                         {
-                            _StatusQueue[k] = _StatusQueue[k + num];
+                            _StatusQueue[k] = _StatusQueue[k + deleteCount];
                         }
 
                         // When slot 1 becomes empty every sub counter is reset to zero, so any drift
@@ -321,7 +321,7 @@ namespace VR_AL700
                         // back by the number of removed entries.
                         for (int l = pos_all + 1; l < _StatusCount.Length; l++)
                         {
-                            _StatusCount[l].StartID -= num;
+                            _StatusCount[l].StartID -= deleteCount;
                         }
                     }
                 }
@@ -330,14 +330,14 @@ namespace VR_AL700
                     VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"DeleteQueue[ 099 ] ({ex.Message})");	//EV_ACL_ERROR
                 }
 
-                return num;
+                return deleteCount;
             }
         }
         //キューにログ情報を追加
         //戻り値：新規キューへの挿入結果（false:既存、true:新規)
         private bool InsertQueue(CEventLog.t_Event_Log eventLog)
         {
-            bool flag = false;
+            bool exists = false;
 
             const int pos_all = 1;
 
@@ -347,18 +347,18 @@ namespace VR_AL700
                 DateTime now = eventLog.LogDateTime;
                 if (_StatusCount[pos_all].CountTotal > 0)
                 {
-                    for (int num = _StatusCount[pos_all].StartID; num < _StatusCount[pos_all].StartID + _StatusCount[pos_all].CountTotal; num++)
+                    for (int i = _StatusCount[pos_all].StartID; i < _StatusCount[pos_all].StartID + _StatusCount[pos_all].CountTotal; i++)
                     {
                         // Find the first entry whose code is not below the new one; an equal code
                         // means this alarm repeats and only its count and time are updated.
-                        if (eventLog.Code <= _StatusQueue[num].EventLog.Code)
+                        if (eventLog.Code <= _StatusQueue[i].EventLog.Code)
                         {
-                            insert = num;
-                            flag = (eventLog.Code == _StatusQueue[num].EventLog.Code);
-                            // num + 1 is read without a bound check; the array has MAX_QUEUE = 501
+                            insert = i;
+                            exists = (eventLog.Code == _StatusQueue[i].EventLog.Code);
+                            // i + 1 is read without a bound check; the array has MAX_QUEUE = 501
                             // slots against at most MAX_VALID_QUEUE = 500 entries, leaving one
                             // spare slot.
-                            if (flag || eventLog.Code != _StatusQueue[num + 1].EventLog.Code)
+                            if (exists || eventLog.Code != _StatusQueue[i + 1].EventLog.Code)
                             {
                                 break;
                             }
@@ -370,7 +370,7 @@ namespace VR_AL700
                     insert = _StatusCount[pos_all].StartID;
                 }
 
-                if (flag)
+                if (exists)
                 {
                     _StatusQueue[insert].LatestTime = now;
                     _StatusQueue[insert].Count++;
@@ -429,7 +429,7 @@ namespace VR_AL700
             }
             // True means a new alarm was added (the caller beeps); a repeat of an existing code
             // returns false.
-            return !flag;
+            return !exists;
         }
         /// <summary>
         /// Waits in 1 ms sleeps for at most 1000 rounds, about one second or more, then reports
