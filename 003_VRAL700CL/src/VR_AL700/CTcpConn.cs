@@ -1105,8 +1105,7 @@ namespace VR_AL700
                 }
 
                 // 電文チェック
-                recvDataFlagSet recvFlagTemp = new recvDataFlagSet();
-                recvFlagTemp = _FlagSetNew;
+                recvDataFlagSet recvFlagTemp = _FlagSetNew;
                 switch (header.Command)
                 {
                     case "6201": // System
@@ -1173,19 +1172,19 @@ namespace VR_AL700
                 {
                     if (eventlog.SubCode != 0)
                     {
-                        eventlog.Message = string.Format("{0} (No.{1:X8}-{2:X8})", System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, (int)DATASIZE_MESSAGE, true)), Str400Code, eventlog.SubCode);
+                        eventlog.Message = string.Format("{0} (No.{1:X8}-{2:X8})", System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, DATASIZE_MESSAGE, true)), Str400Code, eventlog.SubCode);
                     }
                     else
                     {
                    
-                        eventlog.Message = string.Format("{0} (No.{1:X8})", System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, (int)DATASIZE_MESSAGE, true)), Str400Code);
+                        eventlog.Message = string.Format("{0} (No.{1:X8})", System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, DATASIZE_MESSAGE, true)), Str400Code);
                      
                     }
                 }
                 eventlog.Notes = "";
                 if (header.Command == "6201")
                 {
-                    eventlog.Notes = System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, (int)DATASIZE_NOTES, true));
+                    eventlog.Notes = System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, DATASIZE_NOTES, true));
                 }
 
                 eventlog.Source = frmSessionMain.Instance.stSession[_SessionID].ProductHeader;
@@ -1220,11 +1219,11 @@ namespace VR_AL700
                 int intqs;
                 int intqf;
 
-                int intq1 = (int)(strSubCode[1] - '0');
-                int intq2 = (int)(strSubCode[2] - '0');
-                int intq3 = (int)(strSubCode[3] - '0');
-                int intq4 = (int)(strSubCode[4] - '0');
-                int intq5 = (int)(strSubCode[5] - '0');
+                int intq1 = strSubCode[1] - '0';
+                int intq2 = strSubCode[2] - '0';
+                int intq3 = strSubCode[3] - '0';
+                int intq4 = strSubCode[4] - '0';
+                int intq5 = strSubCode[5] - '0';
 
                 if (intq1 < 3)
                 {                                                                                       

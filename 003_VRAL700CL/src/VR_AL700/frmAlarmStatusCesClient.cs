@@ -91,8 +91,8 @@ namespace VR_AL700
             return _instance;
         }}
 
-        private static byte[] _SlotStatus = new byte[12];
-        private static byte[] _ChannelStatus = new byte[96];
+        private static byte[] _SlotStatus = new byte[CMemoryMapUSB.MAX_SLOT_NUM];
+        private static byte[] _ChannelStatus = new byte[CMemoryMapUSB.MAX_CH_NUM];
         public static byte[] UsbBoardKind
         {
             get { return _SlotStatus; }
@@ -104,12 +104,12 @@ namespace VR_AL700
 
         #endregion
         #region Variables
-        private CStatusQCesClient.tStatusQueue[] _StatusQueue = new CStatusQCesClient.tStatusQueue[500];
+        private CStatusQCesClient.tStatusQueue[] _StatusQueue = new CStatusQCesClient.tStatusQueue[CStatusQCesClient.MAX_VALID_QUEUE];
         private CStatusQCesClient _StatusQ = new CStatusQCesClient();
         private CStatusQCesClient.tAlarmKindCnt _AlarmKindCnt;
         private int _NowSelectSlot = 0;
         private CMemoryMapUSB _memMapUSB = new CMemoryMapUSB();
-        private CMemoryMapUSB.tChannnelInfo[] _ChInfo = new CMemoryMapUSB.tChannnelInfo[12];
+        private CMemoryMapUSB.tChannnelInfo[] _ChInfo = new CMemoryMapUSB.tChannnelInfo[CMemoryMapUSB.MAX_SLOT_NUM];
         private string[] _BoardTypeStr = new string[] { "        ", "PRI     ", "BRI     ", "アナログ", "SA-500/510" };
         private Button[] btnSlot = new Button[CMemoryMapUSB.MAX_SLOT_NUM];
         private Label[] lblChannel = new Label[CMemoryMapUSB.MAX_BOARD_CH];
@@ -169,9 +169,9 @@ namespace VR_AL700
         /// </summary>
         private void InitAlarmStatusGrid(){
             try{
-                dgvAlarmStatus.RowCount = 500 + 1;
+                dgvAlarmStatus.RowCount = CStatusQCesClient.MAX_QUEUE;
                 dgvAlarmStatus.ColumnHeadersHeight = GRIDVIEW_HEIGHT_ROW_HEADER;
-                for (int i = 0; i < 500 + 1; i++){
+                for (int i = 0; i < CStatusQCesClient.MAX_QUEUE; i++){
                     dgvAlarmStatus.Rows[i].Height = GRIDVIEW_HEIGHT_ROW;
                 }
                 dgvAlarmStatus.CurrentCell = null;
@@ -351,11 +351,11 @@ namespace VR_AL700
 	            // otherwise the previous values stay and the change check below compares against
 	            // them.
 	            if (_ChInfo[_NowSelectSlot].BoardType == 0){
-	                _SlotStatus = new byte[12];
+	                _SlotStatus = new byte[CMemoryMapUSB.MAX_SLOT_NUM];
 	            }
 	            // A new channel array is made on every call, so callers of UsbChannelStatus see
 	            // the array that existed when they read the property.
-	            _ChannelStatus = new byte[96];			
+	            _ChannelStatus = new byte[CMemoryMapUSB.MAX_CH_NUM];			
 	            byte nowStatus = _ChInfo[_NowSelectSlot].SlotStatus;
 	            int nowSlotIndex = _NowSelectSlot;
 	
@@ -364,7 +364,7 @@ namespace VR_AL700
                     // above 4 or 3 throw and end the loop in the catch.
                     btnSlot[i].Text = string.Format("{0,2} : {1}  {2}", i + 1, _BoardTypeStr[_ChInfo[i].BoardType], _SlotStatusStr[_ChInfo[i].SlotStatus]);
                     btnSlot[i].Enabled = _ChInfo[i].BoardType != CMemoryMapUSB.BOARD_INFO_NO;
-                    btnSlot[i].BackColor = _BtnBackColor[(int)_ChInfo[i].SlotStatus];
+                    btnSlot[i].BackColor = _BtnBackColor[_ChInfo[i].SlotStatus];
 
 	                // A slot counts as changed only when its status differs from the value kept
 	                // from the last call; among changed slots the highest status wins.

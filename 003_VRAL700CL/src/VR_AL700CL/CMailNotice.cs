@@ -312,7 +312,7 @@ namespace VR_AL700CL
                 // Copies the queue from its oldest entry, wrapping past the last slot, until
                 // prReadQ returns false; reading up to the write position also clears the queue, so
                 // the entries are owned by this send from here on.
-                for (ap = 0; _CSendMailQueue.prReadQ((_CSendMailQueue.OldAPP + ap) % _CSendMailQueue._MaxQueue, ref _SendMailQueueTemp[ap], true); ap++)
+                for (ap = 0; _CSendMailQueue.prReadQ((_CSendMailQueue.OldAP + ap) % _CSendMailQueue._MaxQueue, ref _SendMailQueueTemp[ap], true); ap++)
                 {
                 }
 
@@ -447,7 +447,7 @@ namespace VR_AL700CL
                     return _Count;
                 }
             }
-            public int OldAPP
+            public int OldAP
             {
                 get
                 {
@@ -1012,8 +1012,7 @@ namespace VR_AL700CL
             //modeが状態通知の場合は、現在の状態も送信する（CESCLの場合のみ）
             if (mode == SemdMode.KeepAliveSend && frmSessionMain.Instance.stSession[0].watchStatus == WatchStatus.CESCL)
             {
-                frmStatusView.tCesStatusInfo _CesStatusInfo = new frmStatusView.tCesStatusInfo();
-                _CesStatusInfo = frmStatusView.Instance.CesStatusInfo;
+                frmStatusView.tCesStatusInfo _CesStatusInfo = frmStatusView.Instance.CesStatusInfo;
 
                 iBody.AppendLine("");
                 iBody.AppendLine("[データ収集]");

@@ -44,7 +44,7 @@ namespace VR_AL700CL
             // closed also when the file is not a settings file, so that the next load can write the work file again
             using (FileStream readStream = new FileStream(binaryFilePath, FileMode.Open, FileAccess.Read))
             {
-                ret = (object)f.Deserialize(readStream);
+                ret = f.Deserialize(readStream);
             }
 
             File.Delete(binaryFilePath);

@@ -2154,10 +2154,8 @@ namespace VR_AL700CL
                 dgvSessionInfo.ColumnHeadersHeight = GRIDVIEW_HEIGHT_ROW_HEADER;
 
                 //行の高さ設定
-                for (int ii = 0; ii <= 500; ii = ii + 1)
+                for (int ii = 0; ii < MAX_SESSION_NUM; ii = ii + 1)
                 {
-                    // This walks rows 0 to 500 inclusive, which equals MAX_SESSION_NUM rows. It
-                    // depends on RowCount having been set just above.
                     dgvSessionInfo.Rows[ii].Height = GRIDVIEW_HEIGHT_ROW;
                 }
 
