@@ -308,7 +308,7 @@ namespace SmtpSSL
 					// XXX Error message
 					// -------------------
 					// POP3の応答(+OK / -ERR)は1行で終わる
-					if (buff.StartsWith("+OK") || buff.StartsWith("-ERR"))
+					if (buff.StartsWith(POP3_RESULT_CODE_OK) || buff.StartsWith("-ERR"))
 					{
 						break;
 					}
@@ -1050,14 +1050,14 @@ namespace SmtpSSL
 
             // The 16-byte digest becomes 32 lowercase hex characters. The "-" separators from
             // BitConverter are removed.
-            string camMd5cResult = BitConverter.ToString(hash).Replace("-", "").ToLower();
+            string cramMd5Result = BitConverter.ToString(hash).Replace("-", "").ToLower();
 
             // The CRAM-MD5 response is "account<space>digest", which is then Base64-encoded with a
             // trailing CRLF.
-            camMd5cResult = string.Format("{0} {1}", account, camMd5cResult);
+            cramMd5Result = string.Format("{0} {1}", account, cramMd5Result);
 
             // BASE64エンコード
-            return ConvertBase64(camMd5cResult);
+            return ConvertBase64(cramMd5Result);
         }
         #endregion
 
