@@ -374,7 +374,7 @@ namespace VR_AL700
             byte[] bData = new byte[MAX_RECEIVE_BUFFER];
             int i;
             int offset = 0;
-            int receiveSize = 1024;
+            int receiveSize = MAX_RECEIVE_SIZE;
             int readSize = 0;
             SocketFlags flags = new SocketFlags();
             SocketError tError = SocketError.Success;
@@ -442,7 +442,7 @@ namespace VR_AL700
                     }
                 }
                 LogOut(LogDirection.Receive, System.Net.IPAddress.Parse(_RemoteIP), _RemotePort, string.Format("受信数:{0}, 件数:{1}", _recvCount,retrycount));
-                Program.WriteDebugLogForce("TCPCONN", "Receiving[ 090 ]");
+                Program.WriteDebugLogForce(CLASS_NAME, "Receiving[ 090 ]");
             }
             catch (Exception ex)
             {
@@ -480,7 +480,7 @@ namespace VR_AL700
             {
                 Sendstr.Append(CLIENT_ID);
             }
-            Sendstr.Append("6200");
+            Sendstr.Append(COMMAND_CERTIFY_RQ);
             return Sendstr.ToString();
         }
 
@@ -490,7 +490,7 @@ namespace VR_AL700
             Sendstr.Append("000024");
             Sendstr.Append(SERVER_ID);
             Sendstr.Append(_SenderID);
-            Sendstr.Append("6205");
+            Sendstr.Append(COMMAND_HEALTH_RQ);
             return Sendstr.ToString();
         }
 
@@ -1108,17 +1108,17 @@ namespace VR_AL700
                 recvDataFlagSet recvFlagTemp = _FlagSetNew;
                 switch (header.Command)
                 {
-                    case "6201": // System
+                    case COMMAND_SYSTEM_ALARM: // System
                         recvFlagTemp.AlarmSystemOn = true;
                         eventlog.SubType = 1;
                         eventlog.Show = 1;
                         break;
-                    case "6202": // Backup
+                    case COMMAND_BACKUP_ALARM: // Backup
                         recvFlagTemp.AlarmBackupOn = true;
                         eventlog.SubType = 0;
                         eventlog.Show = 1;
                         break;
-                    case "6203": // Record
+                    case COMMAND_RECORD_ALARM: // Record
                         recvFlagTemp.AlarmRecordOn = true;
                         eventlog.SubType = 0;
                         eventlog.Show = 0;
@@ -1162,13 +1162,13 @@ namespace VR_AL700
 
                 eventlog.LogDateTime = dt;
 
-                if ((header.Command != "6202") && (_ProductHeader.IndexOf(HEADER_KEY_VR600) != 0))
+                if ((header.Command != COMMAND_BACKUP_ALARM) && (_ProductHeader.IndexOf(HEADER_KEY_VR600) != 0))
                 {
                     fc128byteToChanelInfo(bData, ref eventlog.Channel, ref eventlog.Board, ref offset);
                 }
 
                 eventlog.Message = "";
-                if (header.Command != "6203")
+                if (header.Command != COMMAND_RECORD_ALARM)
                 {
                     if (eventlog.SubCode != 0)
                     {
@@ -1182,7 +1182,7 @@ namespace VR_AL700
                     }
                 }
                 eventlog.Notes = "";
-                if (header.Command == "6201")
+                if (header.Command == COMMAND_SYSTEM_ALARM)
                 {
                     eventlog.Notes = System.Text.Encoding.Default.GetString(fcGetSubBytes(bData, ref offset, DATASIZE_NOTES, true));
                 }
@@ -1326,8 +1326,8 @@ namespace VR_AL700
         {
             switch (Command)
             {
-                case "6201":        //System
-                case "6203":    //Record
+                case COMMAND_SYSTEM_ALARM:        //System
+                case COMMAND_RECORD_ALARM:    //Record
                     switch (vr400type)
                     {
                         //VR-700 ( 1-レベルA, 2-レベルB, 3-レベルC, 0-その他)
@@ -1341,7 +1341,7 @@ namespace VR_AL700
                             return 0;
                     }
                     break;
-                case "6202":    //Backup
+                case COMMAND_BACKUP_ALARM:    //Backup
                     return 2;
                 default:
                     return 0;
@@ -1519,17 +1519,17 @@ namespace VR_AL700
         {
             try
             {
-                string sat = System.Text.Encoding.Default.GetString(bData);
+                string recvText = System.Text.Encoding.Default.GetString(bData);
                 int offset = 0;
                 if (bData.Length < TEXTLEN_HEADER)
                 {
                     return false;
                 }
 
-                header.Length = System.Int32.Parse(fcGetSubstring(sat, ref offset, TEXTLEN_LENGTH));
-                header.Destination = fcGetSubstring(sat, ref offset, TEXTLEN_DESTINATION);
-                header.Sender = fcGetSubstring(sat, ref offset, TEXTLEN_DESTINATION);
-                header.Command = fcGetSubstring(sat, ref offset, TEXTLEN_COMMAND);
+                header.Length = System.Int32.Parse(fcGetSubstring(recvText, ref offset, TEXTLEN_LENGTH));
+                header.Destination = fcGetSubstring(recvText, ref offset, TEXTLEN_DESTINATION);
+                header.Sender = fcGetSubstring(recvText, ref offset, TEXTLEN_DESTINATION);
+                header.Command = fcGetSubstring(recvText, ref offset, TEXTLEN_COMMAND);
                 
                 if (header.Sender != SERVER_ID)
                 {
@@ -1539,20 +1539,20 @@ namespace VR_AL700
                 switch (header.Command)
                 {
                     case COMMAND_CERTIFY_ANS:
-                        data.ResultReply = fcGetSubstring(sat, ref offset, TEXTLEN_RESULT_REPLY);
-                        data.Sender = fcGetSubstring(sat, ref offset, TEXTLEN_SENDER);
-                        data.ProductHeader = fcGetSubstring(sat, ref offset, TEXTLEN_PRODUCT_HEADER);
+                        data.ResultReply = fcGetSubstring(recvText, ref offset, TEXTLEN_RESULT_REPLY);
+                        data.Sender = fcGetSubstring(recvText, ref offset, TEXTLEN_SENDER);
+                        data.ProductHeader = fcGetSubstring(recvText, ref offset, TEXTLEN_PRODUCT_HEADER);
                         if ((data.ProductHeader.IndexOf(HEADER_KEY_VR700) == 0) ||
                             (data.ProductHeader.IndexOf(HEADER_KEY_VR800) == 0) ||
                             (data.ProductHeader.IndexOf(HEADER_KEY_VR900) == 0) ||
                             (data.ProductHeader.IndexOf(HEADER_KEY_VRMP100) == 0) ||
                             (data.ProductHeader.IndexOf(HEADER_KEY_VRFTF10) == 0))
                         {
-                            data.nDbSequence = int.Parse(sat.Substring(offset, 2));
+                            data.nDbSequence = int.Parse(recvText.Substring(offset, 2));
                         }
                         break;
                     case COMMAND_HEALTH_ANS:
-                        data.ResultReply = fcGetSubstring(sat, ref offset, TEXTLEN_RESULT_REPLY);
+                        data.ResultReply = fcGetSubstring(recvText, ref offset, TEXTLEN_RESULT_REPLY);
                         break;
                     case COMMAND_SYSTEM_ALARM:
                         data.bAlarmData = fcGetSubBytes(bData, ref offset, TEXTLEN_ALARM_SYSTEM, false);
@@ -1564,7 +1564,7 @@ namespace VR_AL700
                         data.bAlarmData = fcGetSubBytes(bData, ref offset, TEXTLEN_ALARM_RECORD, false);
                         break;
                     case COMMAND_ALARM_CLEAR:
-                        data.AlarmKind = fcGetSubstring(sat, ref offset, TEXTLEN_ALARM_KIND);
+                        data.AlarmKind = fcGetSubstring(recvText, ref offset, TEXTLEN_ALARM_KIND);
                         break;
                     default:
                         return false;

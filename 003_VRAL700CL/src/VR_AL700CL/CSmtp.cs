@@ -165,7 +165,7 @@ namespace VR_AL700CL
                     Buff.Append(Tmp).Append(CRLF);
 
                     // POP3の応答(+OK / -ERR)は1行で終わる
-                    if (Tmp.StartsWith("+OK") || Tmp.StartsWith("-ERR"))
+                    if (Tmp.StartsWith(POP3_RESULT_CODE_OK) || Tmp.StartsWith("-ERR"))
                     {
                         break;
                     }

@@ -2325,7 +2325,7 @@ namespace VR_AL700CL
             try
             {
                 //Onの値を落とし込み
-                dgvSessionInfo.Columns["ID"].Visible = OnOff;
+                dgvSessionInfo.Columns[COL_ID].Visible = OnOff;
                 dgvSessionInfo.Columns[COL_PORT].Visible = OnOff;
                 dgvSessionInfo.Columns[COL_WATCH_STATUS].Visible = OnOff;
                 dgvSessionInfo.Columns[COL_WATCH_PRODUCT_NAME].Visible = OnOff;
