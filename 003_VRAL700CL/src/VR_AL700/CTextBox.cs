@@ -137,7 +137,6 @@ namespace VR_AL700
         {
             string ch;
             string Str = "";
-            int selstart = this.SelectionStart;
             ch = this.Text;
 
             if (ch.Length > 0)

@@ -43,13 +43,9 @@ namespace VR_AL700CL
 
         public static void Save(string Path, object Setting)
         {
-            string FileName = "";
-
             try
             {
-                FileName = Path;
-
-                CSerialize.SaveToBinaryFile(Setting, FileName);
+                CSerialize.SaveToBinaryFile(Setting, Path);
 
             }
             catch (Exception e)

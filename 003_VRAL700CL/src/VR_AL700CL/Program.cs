@@ -232,7 +232,7 @@ namespace VR_AL700CL
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             // メインフォーム生成
-            frmMain mainform = new frmMain();
+            new frmMain();
             // メッセージループ
             Application.Run();
         }
