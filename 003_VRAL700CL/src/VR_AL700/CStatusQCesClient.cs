@@ -12,17 +12,8 @@ namespace VR_AL700
         private tStatusQueue[] _StatusQueue = new tStatusQueue[MAX_QUEUE];
         private tAlarmKindCnt[] _StatusCount = new tAlarmKindCnt[MAX_SUB];
 
-        // 読み書きの排他(フラグの確認と変更は不可分でないため、キューを読み書きする公開メソッドはこのロックの中で行う)
+        // 読み書きの排他(キューを読み書きする公開メソッドはこのロックの中で行う)
         private readonly object _Lock = new object();
-
-        private bool _ReadEnable = true;
-        private bool _WriteEnable = true;
-
-        //書き込み待ちスリープ時間
-        private const int SLEEP_WAIT_READ_WRITE = 1;
-
-        //書き込み待ちループ判定値
-        private const int COUNT_WAIT_READ_WRITE = 1000;
 
         private const string CLASS_NAME = "CSTATUSQ";
 
@@ -37,15 +28,8 @@ namespace VR_AL700
         {
             lock (_Lock)
             {
-                bool bRet = true;
-                // Clearing _ReadEnable makes readers wait in prReadEnable until the reset is done;
-                // writers are held off by prWriteEnable.
-                _ReadEnable = false;
-
                 try
                 {
-                    // When the wait times out the queue is still reset, but false is returned.
-                    bRet = prWriteEnable();
                     _StatusCount = null;
                     _StatusCount = new tAlarmKindCnt[MAX_SUB];
 
@@ -58,8 +42,7 @@ namespace VR_AL700
                     VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AllClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
-                _ReadEnable = true;
-                return bRet;
+                return true;
             }
         }
 
@@ -71,64 +54,54 @@ namespace VR_AL700
             {
                 bool isNew = false;
 
-                _ReadEnable = false;
-
                 try
                 {
-                    // On timeout the event is dropped and nothing is changed.
-                    if (prWriteEnable() == false)
+                    switch ((LogType)eventLog.Type)
                     {
-                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "AddQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
-                    }
-                    else
-                    {
-                        switch ((LogType)eventLog.Type)
-                        {
-                            case LogType.Information:
-                            case LogType.Unknown:
-                                break;
-                            case LogType.Exclamation:
-                            case LogType.Error:
-                                isNew = InsertQueue(eventLog);
-                                break;
-                            case LogType.Clear:
-                                int length = 1;
-                                // A clear code whose low byte is zero clears the whole block of 256
-                                // codes sharing its upper bytes: 0x01020300 removes codes 0x01020300
-                                // through 0x010203FE, since length 0xFF bounds the range exclusively.
-                                if ((eventLog.Code & 0xFF) == 0)
-                                {
-                                    length = 0xFF;
-                                }
-                                // For the 0x05 family a wider zero tail widens the range: 0x05120000
-                                // with length 0xFFFF covers 0x05120000 through 0x0512FFFE.
-                                if ((eventLog.Code & 0xFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
-                                {
-                                    length = 0xFFFF;
-                                }
-                                if ((eventLog.Code & 0xFFFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
-                                {
-                                    length = 0xFFFFFF;
-                                }
-                                // This exact code is checked last so it overrides the widths above;
-                                // the start becomes 0 and the length int.MaxValue, so DeleteQueue
-                                // matches every code from 0 up to int.MaxValue - 1.
-                                if (eventLog.Code == 0x05FF0000)
-                                {
-                                    length = Convert.ToInt32("0x7FFFFFFF", 16);
-                                    eventLog.Code = 0;
-                                }
-                                // A clear event reports true (beep) only when at least one queued
-                                // alarm actually matched.
-                                int count = DeleteQueue(eventLog, length);
-                                if (count > 0)
-                                {
-                                    isNew = true;
-                                }
-                                break;
-                            default:
-                                break;
-                        }
+                        case LogType.Information:
+                        case LogType.Unknown:
+                            break;
+                        case LogType.Exclamation:
+                        case LogType.Error:
+                            isNew = InsertQueue(eventLog);
+                            break;
+                        case LogType.Clear:
+                            int length = 1;
+                            // A clear code whose low byte is zero clears the whole block of 256
+                            // codes sharing its upper bytes: 0x01020300 removes codes 0x01020300
+                            // through 0x010203FE, since length 0xFF bounds the range exclusively.
+                            if ((eventLog.Code & 0xFF) == 0)
+                            {
+                                length = 0xFF;
+                            }
+                            // For the 0x05 family a wider zero tail widens the range: 0x05120000
+                            // with length 0xFFFF covers 0x05120000 through 0x0512FFFE.
+                            if ((eventLog.Code & 0xFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
+                            {
+                                length = 0xFFFF;
+                            }
+                            if ((eventLog.Code & 0xFFFFFF) == 0 && (eventLog.Code & 0xFF000000) == 0x05000000)
+                            {
+                                length = 0xFFFFFF;
+                            }
+                            // This exact code is checked last so it overrides the widths above;
+                            // the start becomes 0 and the length int.MaxValue, so DeleteQueue
+                            // matches every code from 0 up to int.MaxValue - 1.
+                            if (eventLog.Code == 0x05FF0000)
+                            {
+                                length = Convert.ToInt32("0x7FFFFFFF", 16);
+                                eventLog.Code = 0;
+                            }
+                            // A clear event reports true (beep) only when at least one queued
+                            // alarm actually matched.
+                            int count = DeleteQueue(eventLog, length);
+                            if (count > 0)
+                            {
+                                isNew = true;
+                            }
+                            break;
+                        default:
+                            break;
                     }
 
                 }
@@ -137,7 +110,6 @@ namespace VR_AL700
                     VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"AddQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
-                _ReadEnable = true;
                 return isNew;
             }
         }
@@ -145,48 +117,37 @@ namespace VR_AL700
         {
             lock (_Lock)
             {
-                bool bRet = true;
-                _ReadEnable = false;
-
                 try
                 {
-                    if (prWriteEnable() == true)
+                    // Only the range StartID .. CountTotal of slot 0 is marked as read; the
+                    // per-kind totals stay the same, while only the displayed counters, and the
+                    // 0x05 count that CountDown reduces for unread entries only, are zeroed.
+                    int start = _StatusCount[0].StartID;
+                    int count = _StatusCount[0].CountTotal;
+                    for (int i = start; i < count; i++)
                     {
-                        // Only the range StartID .. CountTotal of slot 0 is marked as read; the
-                        // per-kind totals stay the same, while only the displayed counters, and the
-                        // 0x05 count that CountDown reduces for unread entries only, are zeroed.
-                        int start = _StatusCount[0].StartID;
-                        int count = _StatusCount[0].CountTotal;
-                        for (int i = start; i < count; i++)
-                        {
-                            _StatusQueue[i].EventLog.LogRead = (int)CEventLog.FlagLogRead.READ;
-                        }
-
-                        _StatusCount[0].OutputCount = 0;
-                        _StatusCount[0].OutputCountError = 0;
-                        _StatusCount[0].OutputCountExclamation = 0;
-                        _StatusCount[0].Count0x05Alarm = 0;
-
-                        //オール画面はSTART=ALL、CNT=ALLのカウンタを減らさず、表示分のカウンタだけ0にする。
-
-                        //ALL画面以外のカウンタ配置
-                        //下から
-                        //OUTPUT_CNT=未読＋既読[所属する全てのアラーム]
-                        //INFORMATION_OUTPUT_COUNT=未読＋既読[情報のみ]
-                        //EXCLAMATION_OUTPUT_CNT=未読＋既読[警報のみ]
-                        //ERROR_OUTPUT_CNT=未読＋既読[エラーのみ]
-                        for (int i = 1; i < _StatusCount.Length; i++)
-                        {
-                            _StatusCount[i].OutputCount = 0;
-                            _StatusCount[i].OutputCountError = 0;
-                            _StatusCount[i].OutputCountExclamation = 0;
-                            _StatusCount[i].Count0x05Alarm = 0;
-                        }
+                        _StatusQueue[i].EventLog.LogRead = (int)CEventLog.FlagLogRead.READ;
                     }
-                    else
+
+                    _StatusCount[0].OutputCount = 0;
+                    _StatusCount[0].OutputCountError = 0;
+                    _StatusCount[0].OutputCountExclamation = 0;
+                    _StatusCount[0].Count0x05Alarm = 0;
+
+                    //オール画面はSTART=ALL、CNT=ALLのカウンタを減らさず、表示分のカウンタだけ0にする。
+
+                    //ALL画面以外のカウンタ配置
+                    //下から
+                    //OUTPUT_CNT=未読＋既読[所属する全てのアラーム]
+                    //INFORMATION_OUTPUT_COUNT=未読＋既読[情報のみ]
+                    //EXCLAMATION_OUTPUT_CNT=未読＋既読[警報のみ]
+                    //ERROR_OUTPUT_CNT=未読＋既読[エラーのみ]
+                    for (int i = 1; i < _StatusCount.Length; i++)
                     {
-                        bRet = false;
-                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "SetLogReadClear[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
+                        _StatusCount[i].OutputCount = 0;
+                        _StatusCount[i].OutputCountError = 0;
+                        _StatusCount[i].OutputCountExclamation = 0;
+                        _StatusCount[i].Count0x05Alarm = 0;
                     }
 
                 }
@@ -195,8 +156,7 @@ namespace VR_AL700
                     VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"SetLogReadClear[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
-                _ReadEnable = true;
-                return bRet;
+                return true;
             }
         }
         
@@ -208,32 +168,17 @@ namespace VR_AL700
         {
             lock (_Lock)
             {
-                bool bRet = true;
                 try
                 {
-                    if (prReadEnable() == true)
-                    {
-                        // Clearing _WriteEnable makes writers waiting in prWriteEnable hold off while
-                        // the reference is handed out.
-                        _WriteEnable = false;
-                        statusQueue = _StatusQueue;
-                        statusCntAll = _StatusCount[0];
-                        _WriteEnable = true;
-                    }
-                    else
-                    {
-                        bRet = false;
-                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "ReadQueue[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
-                    }
+                    statusQueue = _StatusQueue;
+                    statusCntAll = _StatusCount[0];
                 }
                 catch (Exception e)
                 {
                     VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", $"ReadQueue[ 099 ] ({e.Message})");	//EV_ACL_ERROR
                 }
 
-                // Set again so that an exception cannot leave writers blocked.
-                _WriteEnable = true;
-                return bRet;
+                return true;
             }
         }
 
@@ -431,40 +376,6 @@ namespace VR_AL700
             // returns false.
             return !exists;
         }
-        /// <summary>
-        /// Waits in 1 ms sleeps for at most 1000 rounds, about one second or more, then reports
-        /// failure; the flag is only read, never taken.
-        /// </summary>
-        private bool prReadEnable()
-        {
-            int lp_wait = 0;
-
-            // 書き込み許可待ち
-            while (_ReadEnable == false)
-            {
-                // CPUを渡す
-                System.Threading.Thread.Sleep(SLEEP_WAIT_READ_WRITE);
-
-                // ループ回数更新
-                if (++lp_wait >= COUNT_WAIT_READ_WRITE) { return false; }
-            }
-            return true;
-        }
-        private bool prWriteEnable()
-        {
-            int lp_wait = 0;
-
-            // 書き込み許可待ち
-            while (_WriteEnable == false)
-            {
-                // CPUを渡す
-                System.Threading.Thread.Sleep(SLEEP_WAIT_READ_WRITE);
-                // ループ回数更新
-                if (++lp_wait >= COUNT_WAIT_READ_WRITE) { return false; }
-            }
-            return true;
-        }
-
         public bool prReadQeventlog(int idx, ref CEventLog.t_Event_Log eventlog)
         {
             lock (_Lock)
@@ -472,26 +383,15 @@ namespace VR_AL700
                 bool ret = true;
                 try
                 {
-                    if (prReadEnable() == true)
+                    // Any index inside the full 501 slot array is accepted, including unused slots
+                    // past CountTotal.
+                    if (0 <= idx && idx < _StatusQueue.Length)
                     {
-                        _WriteEnable = false;
-                        // Any index inside the full 501 slot array is accepted, including unused slots
-                        // past CountTotal.
-                        if (0 <= idx && idx < _StatusQueue.Length)
-                        {
-                            eventlog = _StatusQueue[idx].EventLog;
-                        }
-                        else
-                        {
-                            ret = false;
-                        }
-
-                        _WriteEnable = true;
+                        eventlog = _StatusQueue[idx].EventLog;
                     }
                     else
                     {
                         ret = false;
-                        VR_AL700CL.Program.WriteDebugLogForce(LogWriteTo.ERR, CLASS_NAME, "", "prReadQeventlog[ 091 ] ((書き込み許可待ちタイムアウト))");	//EV_ACL_ERROR
                     }
                 }
                 catch (Exception ex)

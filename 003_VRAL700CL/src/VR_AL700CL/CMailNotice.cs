@@ -424,9 +424,6 @@ namespace VR_AL700CL
         public class CSendMailQueue
         {
             //制約事項
-            private const int SLEEP_IS_WRITE = 1;                   //_IS_WRITEのとき読込みアクセスの待ち時間
-            private const int COUNT_IS_WRITE = 1000;                //読込みアクセスを行うときの_IS_WRITEのループ数
-                                                                    //(SLEEP_IS_WRITE*COUNT_IS_WRITE)でゲートウェイタイムアウトの待ち時間を定義している
             public const int MAX_SEND_MAIL_QUEUE = 100;             //メール送信キュー件数
 
             //変数
@@ -434,11 +431,6 @@ namespace VR_AL700CL
             private static int _Count;                               //メール送信キュー滞留数
             private static int _OldAP;                               //メール送信キュー送り
             private static int _NextAP;                              //メール送信キュー戻り
-            /// <summary>
-            /// A plain flag with no memory barrier; a reader only waits while it sees the flag set.
-            /// The exclusion itself is _Lock.
-            /// </summary>
-            private static bool _isWrite = false;                    //メール送信キュー使用フラグ
             private static readonly object _Lock = new object();    //書込みと読込み(全クリアを含む)の排他
             public int Count
             {
@@ -493,9 +485,6 @@ namespace VR_AL700CL
             {
                 lock (_Lock)
                 {
-                    //排他開始
-                    CSendMailQueue._isWrite = true;
-
                     // The backing array has the ring's _MaxQueue slots, positions 0 to 100.
                     _tQueue[_NextAP] = se;
                     _NextAP++;
@@ -522,8 +511,6 @@ namespace VR_AL700CL
                     {
                         _Count++;
                     }
-                    //排他終了
-                    CSendMailQueue._isWrite = false;
                 }
             }
             /// <summary>
@@ -538,14 +525,11 @@ namespace VR_AL700CL
                 lock (_Lock)
                 {
                     // Positions from 0 up to _MaxQueue minus one are accepted; anything outside
-                    // returns false without waiting on a write.
+                    // returns false.
                     if (ap < 0 || ap >= _MaxQueue)
                     {
                         return false;
                     }
-                    // Waits up to about SLEEP_IS_WRITE times COUNT_IS_WRITE milliseconds, 1 x 1000 =
-                    // one second, for a write to finish; if it times out, reading still goes ahead.
-                    prWaitWrite();
                     if (_Count == 0)
                     {
                         return false;
@@ -576,23 +560,6 @@ namespace VR_AL700CL
                     se = _tQueue[ap];
                     return true;
                 }
-            }
-            /// <summary>
-            /// Writeが終わっているかどうかを確認し、Writeアクセスの場合は待ち状態に入る
-            /// </summary>
-            /// <returns>false:スリープしてもなお書込み中</returns>
-            private bool prWaitWrite()
-            {
-                int count = 0;
-                while (CSendMailQueue._isWrite)      //書込み中は待つ
-                {
-                    Thread.Sleep(SLEEP_IS_WRITE);
-                    if (++count >= COUNT_IS_WRITE)
-                    {
-                        return false;        //スリープしてもなお書込み中
-                    }
-                }
-                return true;
             }
         }
 
