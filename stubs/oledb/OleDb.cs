@@ -273,17 +273,16 @@ namespace System.Data.OleDb
             {
                 foreach (DataRow row in table.Rows)
                 {
-                    string kind = row.RowState == DataRowState.Added ? "Insert"
-                        : row.RowState == DataRowState.Modified ? "Update" : null;
-                    if (kind == null)
+                    bool added = row.RowState == DataRowState.Added;
+                    if (!added && row.RowState != DataRowState.Modified)
                     {
                         continue;
                     }
-                    OleDbCommand command = kind == "Insert" ? InsertCommand : UpdateCommand;
+                    OleDbCommand command = added ? InsertCommand : UpdateCommand;
                     if (command == null)
                     {
                         throw new InvalidOperationException(string.Format("Update requires a valid {0}Command when passed DataRow collection with {1} rows.",
-                            kind, kind == "Insert" ? "new" : "modified"));
+                            added ? "Insert" : "Update", added ? "new" : "modified"));
                     }
                     using (SqliteCommand cmd = command.ToSqlite(row))
                     {
